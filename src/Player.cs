@@ -922,11 +922,11 @@ public class Player : CharacterData
 			pgb_HP.gameObject.SetActive(value: true);
 			if (damage > 0)
 			{
-				eff_Blood.OnEffect(ngui_pgb_HP.value, isHeal: false);
+				eff_Blood.OnEffect(ngui_pgb_HP.value, isGreen: false);
 			}
 			else
 			{
-				eff_Blood.OnEffect(ngui_pgb_HP.value, isHeal: true);
+				eff_Blood.OnEffect(ngui_pgb_HP.value, isGreen: true);
 			}
 			if (!source_Dying.isPlaying)
 			{

@@ -36,7 +36,7 @@ public class StageBGMManager : MonoSingleton<StageBGMManager> {
     /// <summary>
     /// Fades the clip picked in OnBGM, so OnBGM must have run first.
     /// </summary>
-    public void OffBGM(Action onComplete)
+    public void OffBGM(Action onComplete = null)
     {
         StartCoroutine(
             GetComponent<AudioSource>().fadeOut(

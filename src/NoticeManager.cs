@@ -1,0 +1,43 @@
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Keeps the notices of the last login answer. The notice popup's label shows <see cref="text"/>.
+/// </summary>
+public class NoticeManager
+{
+    static NoticeManager _sharedInstance;
+
+    public static NoticeManager sharedInstance
+    {
+        get
+        {
+            if (_sharedInstance == null)
+                _sharedInstance = new NoticeManager();
+            return _sharedInstance;
+        }
+    }
+
+    public List<string> notices = new List<string>();
+
+    /// <summary>
+    /// Every notice, one paragraph each.
+    /// </summary>
+    public string text = string.Empty;
+
+    /// <summary>
+    /// Reads the "notice" list of a server answer.
+    /// </summary>
+    public void Parse(Hashtable json)
+    {
+        notices.Clear();
+        IList list = json["notice"] as IList;
+        if (list != null)
+        {
+            foreach (object n in list)
+                if (n != null)
+                    notices.Add(n.ToString());
+        }
+        text = string.Join("\n\n", notices.ToArray());
+    }
+}
