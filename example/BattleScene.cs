@@ -108,8 +108,7 @@ static class BattleScene
         GameObject go = new GameObject(name) { layer = enemy ? Enemy : Ally };
         CharacterData c = Build.Add<CharacterData>(go, "sCharID", id, "isEnemy", enemy, "fMoveSpeed", speed, "fDeadLine", 45f,
             "SpineBoneAnim", Build.Add<SkeletonAnimation>(go), "tTargetable", Build.Add<Targetable>(go),
-            "tTracker", Tracker(go, range, enemy != heals ? Ally : Enemy), "pgb_HP", Add<tk2dUIProgressBar>("HP", go.transform),
-            "clip_Attack", Clips("hit"), "clip_Shot", Clips("shot"), "clip_Voice", Clips("voice"));
+            "tTracker", Tracker(go, range, enemy != heals ? Ally : Enemy), "pgb_HP", Add<tk2dUIProgressBar>("HP", go.transform));
         if (enemy) go.AddComponent<CapsuleCollider>();
         if (heals)
         {
@@ -142,9 +141,8 @@ static class BattleScene
         for (int i = 0; i < 5; i++)
         {
             Transform theme = Obj("Background/Theme" + (i + 1), game).transform;
-            Build.Add<ThemeColorChange>(theme.gameObject, "SelectType", (ThemeColorChange.ThemeType)i, "MainBG", Sprite("BG", theme, "bg_theme" + (i + 1)),
-                "ObjectA", new[] { Sprite("Ground", theme) }, "ObjectB", new[] { Sprite("Tree", theme) }, "ObjectC", new[] { Sprite("Rock", theme) },
-                "ObjectD", new[] { Sprite("Cloud", theme) }, "ObjectE", new UISprite[0], "ObjectF", new UISprite[0]);
+            ThemeColorChange colors = Build.Add<ThemeColorChange>(theme.gameObject, "SelectType", (ThemeColorChange.ThemeType)i, "MainBG", Sprite("BG", theme, "bg_theme" + (i + 1)));
+            foreach (char k in "ABCDEF") Build.Set(colors, "Object" + k, new[] { Sprite("Object" + k, theme) });
             themes[i] = Off(theme.gameObject);
         }
         BackgroundManager back = Add<BackgroundManager>("Background", game);
@@ -186,9 +184,9 @@ static class BattleScene
         Transform skills = Obj("Skills", null).transform;
         SkillData[] skill = new SkillData[9];
         skill[0] = Add<SKill_Shotgun>("Shotgun", skills, "player", player);
-        skill[1] = Area("Bats", skills, player, 15);
-        skill[2] = Area("Tornado", skills, player, 20);
-        skill[3] = Area("BloodSea", skills, player, 25);
+        skill[1] = Area("Bats", skills, player, 30);
+        skill[2] = Area("Tornado", skills, player, 30);
+        skill[3] = Area("BloodSea", skills, player, 35);
         GameObject wall = Obj("Interrupt", skills);
         wall.layer = Ally;
         wall.AddComponent<Targetable>();
@@ -196,8 +194,8 @@ static class BattleScene
         skill[4] = wall.AddComponent<InteruptEffect>();
         skill[5] = Mine(Obj("Claymore", skills), player).GetComponent<SkillData>();
         skill[6] = Add<Skill_Immotal>("Immortal", skills, "player", player);
-        skill[7] = Area("IceRain", skills, player, 25);
-        skill[8] = Area("Car", skills, player, 30);
+        skill[7] = Area("IceRain", skills, player, 35);
+        skill[8] = Area("Car", skills, player, 40);
         for (int i = 0; i < 9; i++)
         {
             skill[i].type = skillIds[i].Encryption();

@@ -264,6 +264,7 @@ static class MenuScenes
 
         m.Tutorial = Obj("Tutorial", ui);
         m.NoticePopup = Popup("Popups/Notice", ui);
+        Label("Label", m.NoticePopup.transform);
         m.Updete_Popup = Popup("Popups/Update", ui);
 
         // Options' "INIT": the popup that wipes the saved data.

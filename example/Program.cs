@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Globalization;
-using System.Reflection;
 using System.Text;
 using Spine.Unity;
 using UnityEngine;
@@ -10,7 +8,7 @@ using UnityEngine;
 /// The start: takes the settings, registers the scenes and prefabs, loads the splash scene and then
 /// runs the game by typed commands, one a line, with one frame after each.
 /// </summary>
-static class Program
+public static class Program
 {
     static void Main(string[] args)
     {
@@ -23,40 +21,54 @@ static class Program
             Environment.SetEnvironmentVariable(name.StartsWith("GAME_") ? name : "GAME_" + name, arg.Substring(eq + 1));
         }
 
+        Start();
+        string line;
+        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null && Command(line)) { }
+        if (EngineHost.QuitRequested) Console.WriteLine("the game quit");
+    }
+
+    /// <summary>
+    /// Registers the scenes and prefabs and loads the splash scene.
+    /// </summary>
+    public static void Start()
+    {
         MenuScenes.Register();
         BattleScene.Register();
+        scene = url = null;
         Application.LoadLevel("Splash");
         Frame();
+    }
 
-        string line;
-        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+    /// <summary>
+    /// Runs one typed command and then one frame; false after "quit".
+    /// </summary>
+    public static bool Command(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 2);
+        string path = words.Length > 1 ? words[1].Trim() : null;
+        switch (words[0])
         {
-            string[] words = line.Trim().Split(new[] { ' ' }, 2);
-            string path = words.Length > 1 ? words[1].Trim() : null;
-            switch (words[0])
-            {
-                case "click": Send(path, "OnClick", null, false); break;
-                case "press": Send(path, "OnPress", true, true); break;
-                case "release": Send(path, "OnPress", false, true); break;
-                case "key":
-                    KeyCode key;
-                    if (Enum.TryParse(path, true, out key)) EngineHost.TypeKey(key);
-                    else Console.WriteLine("no key " + path);
-                    break;
-                case "wait":
-                    // As EngineHost.Run, telling each scene as it comes.
-                    float seconds;
-                    if (!float.TryParse(path, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) { Console.WriteLine("wait SECONDS"); continue; }
-                    for (float t = 0; t < seconds - 1e-4f; t += EngineHost.FrameTime) Frame();
-                    break;
-                case "show": Show(path); break;
-                case "quit": return;
-                case "": continue;
-                default: Console.WriteLine("unknown command: " + line); continue;
-            }
-            Frame();
+            case "click": Send(path, "OnClick", null, false); break;
+            case "press": Send(path, "OnPress", true, true); break;
+            case "release": Send(path, "OnPress", false, true); break;
+            case "key":
+                KeyCode key;
+                if (Enum.TryParse(path, true, out key)) EngineHost.TypeKey(key);
+                else Console.WriteLine("no key " + path);
+                break;
+            case "wait":
+                // As EngineHost.Run, telling each scene as it comes.
+                float seconds;
+                if (!float.TryParse(path, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) { Console.WriteLine("wait SECONDS"); return true; }
+                for (float t = 0; t < seconds - 1e-4f; t += EngineHost.FrameTime) Frame();
+                break;
+            case "show": Show(path); break;
+            case "quit": return false;
+            case "": return true;
+            default: Console.WriteLine("unknown command: " + line); return true;
         }
-        if (EngineHost.QuitRequested) Console.WriteLine("the game quit");
+        Frame();
+        return true;
     }
 
     static string scene, url;
@@ -95,10 +107,8 @@ static class Program
             else Print(go.transform, 0);
             return;
         }
-        // The engine keeps its objects to itself; the roots are read from its list.
-        var all = (IList)typeof(EngineHost).GetField("objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        foreach (GameObject go in all)
-            if (go != null && go.transform.parent == null && go.activeSelf) Print(go.transform, 0);
+        foreach (GameObject go in EngineHost.Roots)
+            if (go.activeSelf) Print(go.transform, 0);
     }
 
     static void Print(Transform t, int depth)

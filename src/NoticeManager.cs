@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Keeps the notices of the last login answer. The notice popup's label shows <see cref="text"/>.
+/// Keeps the notices of the last login answer and shows them in the world map's notice popup.
 /// </summary>
 public class NoticeManager
 {
@@ -39,5 +39,10 @@ public class NoticeManager
                     notices.Add(n.ToString());
         }
         text = string.Join("\n\n", notices.ToArray());
+
+        // The world map's notice popup shows them in its label.
+        Cross_WorldMapManager world = MonoSingleton<Cross_WorldMapManager>.inst_noneCreate;
+        if (world != null)
+            world.NoticePopup.transform.Find("Label").GetComponent<UILabel>().text = text;
     }
 }

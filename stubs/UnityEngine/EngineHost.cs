@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -33,6 +34,9 @@ namespace UnityEngine
         public static string LastOpenedUrl { get; set; }
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; set; }
+
+        /// <summary>The live objects at the top of the tree, for the host to show.</summary>
+        public static IEnumerable<GameObject> Roots { get { return objects.Where(o => !o.destroyed && o.transform.parent == null); } }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<ScriptableObject> scriptables = new List<ScriptableObject>();
