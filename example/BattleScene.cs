@@ -320,7 +320,16 @@ static class BattleScene
 
         // ---- intro, results and popups ----
         GameObject story = Obj("Story", ui);
-        Build.Add<UIEventListener>(story, "onClick", (UIEventListener.VoidDelegate)(go => go.SetActive(false)));
+        Build.Add<UIEventListener>(story, "onClick", (UIEventListener.VoidDelegate)(go =>
+        {
+            go.SetActive(false);
+            // Shown again after the last wave's win: the stage is recorded and the ending plays.
+            if (MonoSingleton<GameInterface>.inst.gameState == GAMESTATE.win)
+            {
+                MonoSingleton<GameInterface>.inst.winEffect.EndingOff();
+                MonoSingleton<GameDataManager>.inst.Go_Scene("ENDING", false);
+            }
+        }));
         Label("Label", story.transform, "TAP TO FIGHT");
         Off(story);
         SkeletonAnimation countDown = Add<SkeletonAnimation>("CountDown", ui);

@@ -21,6 +21,11 @@ public abstract class GameTest : IDisposable
     protected static int port;
     protected static readonly HttpClient http = new HttpClient();
     protected readonly string dataPath;
+    /// <summary>
+    /// What the game logged during this test (Debug.Log writes to standard error).
+    /// </summary>
+    protected static StringWriter log;
+    readonly TextWriter errors = Console.Error;
 
     protected GameTest()
     {
@@ -33,12 +38,21 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);
         Environment.SetEnvironmentVariable("GAME_INSTALLED_APPS", null);
         Environment.SetEnvironmentVariable("GAME_USER_ID", "tester-" + Guid.NewGuid().ToString("N"));
+        Console.SetError(log = new StringWriter());
         EngineHost.Reset();
+        // As a new program: the tables load again and no handler of an earlier test's objects is left.
+        CharacterStats.isLoad = SkillDataStats.isLoad = EnemyStats.isLoad = RespawnData.isLoad = WeaponData.isLoad = RewardStats.isLoad = false;
+        RespawnData.dataWaves.Clear();
+        HeartData.OnValueChangeDelegate = null;
+        MoneyData.OnValueChangeDelegate = null;
+        LifeData.OnValueChangeDelegate = null;
+        Social.Reported.Clear();
     }
 
     public void Dispose()
     {
         EngineHost.Reset();
+        Console.SetError(errors);
         try { Directory.Delete(dataPath, true); } catch (IOException) { }
     }
 
@@ -82,15 +96,17 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Waits until the game's request reached the server: the request runs on its own thread.
+    /// Waits until the game's request reached the server (it runs on its own thread): until the
+    /// stored userdata holds field, or field with this value when one is given.
     /// </summary>
-    protected static string ServerUserData(string field)
+    protected static string ServerUserData(string field, object value = null)
     {
         string uid = Environment.GetEnvironmentVariable("GAME_USER_ID");
+        string want = "\"" + field + "\"" + (value == null ? "" : ":" + System.Text.Json.JsonSerializer.Serialize(value));
         for (int i = 0; i < 50; i++)
         {
             string data = Server("GET", "/userdata?uid=" + uid);
-            if (data.Contains("\"" + field + "\"")) return data;
+            if (data.Contains(want)) return data;
             Play("wait 0.1");
         }
         return Server("GET", "/userdata?uid=" + uid);
@@ -102,6 +118,19 @@ public abstract class GameTest : IDisposable
     protected static void Stage(int cleared)
     {
         PlayerPrefs.SetString("stage".Encryption(), cleared.ToString().Encryption());
+    }
+
+    /// <summary>
+    /// Plays on until cond holds: a server's answer comes in real time, not in game time.
+    /// </summary>
+    protected static bool Until(Func<bool> cond)
+    {
+        for (int i = 0; i < 100 && !cond(); i++)
+        {
+            Thread.Sleep(10);
+            Play("wait 0.1");
+        }
+        return cond();
     }
 
     static void StartServer()

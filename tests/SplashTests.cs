@@ -1,13 +1,45 @@
+using System.IO;
+using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// Start-up (J1, J2): the two splashes, then the title's data load that leads to the world map.
+/// </summary>
 public class SplashTests : GameTest
 {
     [Fact]
-    public void SplashGoesToTitleAndTheDataLoadReachesTheWorld()
+    public void SplashesFadeInTurnThenTheTitleLoads()
     {
-        string output = Start();
-        Assert.Contains("scene Title", output);
-        Assert.Contains("scene WORLD", output);
-        Assert.True(CharacterStats.isLoad);
+        string o = Start(false) + Play("show");
+        Assert.Contains("GoogleSplash [splash_google]", o);
+        o = Play("wait 1.6", "show");
+        Assert.DoesNotContain("GoogleSplash", o);
+        Assert.Matches("StudioSplash \\[splash_studio\\] alpha=0\\.\\d", o);
+        Assert.DoesNotContain("scene Title", o);
+        Assert.Contains("scene Title", Play("wait 2"));
+    }
+
+    [Fact]
+    public void TitleLoadsTheTablesPreferringOnesSavedInTheDataFolder()
+    {
+        // A hero table saved in the data folder, made as the game makes one: fill the rows, save.
+        string hp999 = "999".Encryption();
+        CharacterStats.LoadData();
+        string[] hero = CharacterStats.player[0];
+        string hp = hero[2];
+        hero[2] = hp999;
+        CharacterStats.SaveInitData();
+        hero[2] = hp;
+        File.Move(Path.Combine(Application.dataPath, "_systemData.txt"), Path.Combine(dataPath, "_systemData.txt"));
+        CharacterStats.isLoad = false;
+
+        string o = Start(false) + Play("wait 3.35", "show Title");
+        Assert.Contains("scene Title", o);
+        Assert.DoesNotContain("scene WORLD", o);
+        Assert.Matches("LoadingBar value=0\\.\\d", o);
+        Assert.Contains("scene WORLD", Play("wait 4"));
+        Assert.True(SkillDataStats.isLoad && EnemyStats.isLoad && RespawnData.isLoad && WeaponData.isLoad && RewardStats.isLoad);
+        Assert.Equal(100, RespawnData.dataWaves.Count);
+        Assert.Equal("999", CharacterStats.GetCharacterData(hero[0], 0).dataMaxHP.Descryption());
     }
 }

@@ -1,0 +1,98 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The rules the battle jobs rest on: stage advance and its cap, summon points, win and loss.
+/// </summary>
+public class BattleRuleTests : BattleTest
+{
+    [Fact]
+    public void AfterTheLastWavePlayLeadsToTheEndingWithoutAHeart()
+    {
+        Stage(100);
+        Start();
+        Assert.Contains("scene ENDING", Play("click WORLD/Menu/Play", "wait 5"));
+        Assert.Equal(5, HeartData.HeartNum());
+        Assert.Equal("100", PlayerPrefs.GetString("stage".Encryption(), "").Descryption());
+    }
+
+    [Fact]
+    public void PointsFillFiveASecondUpToTheCapAndTooFewBuyNothing()
+    {
+        Fight(6);
+        string o = Play("wait 4.5", "click UI/Bottom/Unit0", "wait 0.1", "show Game/Units", "show UI/Bottom/Unit0");
+        Assert.DoesNotContain("Dog", o);
+        Assert.Matches("Unit0 value=1\\s+spawn\\s+Point \"10\"\\s+Level \"Lv.1\"\\s+Black", o);
+        int points = Points();
+        Play("wait 4");
+        Assert.InRange(Points() - points, 19, 22);
+        Assert.Contains("\"125\"", Play("wait 22", "show UI/Top/Point"));
+        Assert.Contains("\"125\"", Play("wait 3", "show UI/Top/Point"));
+    }
+
+    [Fact]
+    public void UnitsOpenWaveByWave()
+    {
+        Fight(3);
+        string o = Play("wait 16", "show UI/Bottom");
+        Assert.Matches("Unit2 value=1\\s+spawn\\s+Point \"20\"\\s+Level \"Lv.1\"", o);
+        Assert.Matches("Unit3 value=1\\s+spawn\\s+Point \"40\"\\s+Level\\s+Lock \"Opens at wave 6\"", o);
+        Assert.Matches("Unit4 value=1\\s+spawn\\s+Point \"65\"\\s+Level\\s+Lock \"Opens at wave 5\"", o);
+        Assert.True(Points() > 65);
+        Assert.DoesNotContain("Franken", Play("key Alpha4", "click UI/Bottom/Unit4", "wait 0.1", "show Game/Units"));
+    }
+
+    [Fact]
+    public void FrankenFightsOneAtATime()
+    {
+        Fight(6);
+        PlayUntil("UI/Bottom/Unit4", "Full", 30);
+        Assert.Equal(1, Count(Play("key Alpha4", "wait 0.1", "show Game/Units"), "Franken(Clone)"));
+        Assert.Matches("Unit4 value=1\\s+spawn\\s+Point \"65\"\\s+Level \"Lv.1\"\\s+Black", Play("wait 16", "show UI/Bottom/Unit4"));
+        int points = Points();
+        Assert.True(points > 65);
+        Assert.Equal(1, Count(Play("key Alpha4", "click UI/Bottom/Unit4", "wait 0.1", "show Game/Units"), "Franken(Clone)"));
+        Assert.True(Points() >= points);
+    }
+
+    [Fact]
+    public void ChapterEndWinShowsTheBannerTheNewWeaponTheRewardBoxAndAnOffer()
+    {
+        // The hero and every unit at their top level, so that the wave can be won.
+        string[] ids = (string[])typeof(CharacterStats).GetField("playerID", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        for (int i = 0; i < ids.Length; i++) PlayerPrefs.SetString(ids[i] + "Lv", (CharacterStats.PlayerMaxLevel[i] - 1).ToString().Encryption());
+        Assert.Contains("CountDown anim=bonus-start", Fight(19) + Play("wait 1", "show UI/CountDown"));
+        string o = PlayUntil("UI/Win", "Get", 120);
+        Assert.Matches("Chapter\\s+Title \"The Quiet Village\"\\s+Num \"Chapter 1\"", o);
+        Assert.DoesNotContain("Guard", o);
+        Assert.Matches("SWORD\\s+SwordICON \\[weapon_sword_icon_02\\]\\s+Label \"Sword 2\"", o);
+        Assert.Contains("Label \"Wave 20 reward box\"", o);
+        Assert.Contains("ADRemovePackagePopup", Play("show GameDataManager"));
+        Assert.Equal("20", PlayerPrefs.GetString("stage".Encryption(), "").Descryption());
+        o = Play("click UI/Win/WeaponOpen/Exit", "click UI/Win/Reward/Get", "wait 1.2", "show UI/Win/Reward");
+        Assert.Matches("Item6\\s+Label \"1\"", o);
+        Assert.Equal(1, PlayerPrefs.GetInt("ItemType3", 0));
+        Assert.DoesNotContain("Reward", Play("wait 3", "show UI/Win"));
+        Assert.Contains("scene SHOP", Play("click UI/Win/Result/Shop", "wait 5"));
+    }
+
+    [Fact]
+    public void ReviveNeedsItsHeartsAndRefusingItLoses()
+    {
+        PlayerPrefs.SetString("Heart".Encryption(), "2".Encryption());
+        Fight(59);
+        Play("wait 4", "press UI/Bottom/Right", "wait 4", "release UI/Bottom/Right");
+        Assert.Contains("Count \"1\"", PlayUntil("UI/Revive", "Count", 40));
+        Assert.Contains("LifePopup", Play("click UI/Revive/OK", "show GameDataManager"));
+        string o = Play("click GameDataManager/LifePopup/Close", "click UI/Revive/HP", "wait 0.1", "show UI", "show Game/Hero");
+        Assert.DoesNotContain("Revive", o);
+        Assert.Contains("Body anim", o);
+        Assert.Equal(0, HeartData.HeartNum());
+        Assert.Contains("Count \"0\"", PlayUntil("UI/Revive", "Count", 60));
+        Assert.Matches("Lose\\s+Black\\s+Point \"0\"\\s+Score\\s+Regame\\s+Quit\\s+Shop\\s*$", Play("click UI/Revive/NO", "wait 1", "show UI/Lose"));
+        Assert.Equal(2, PlayerPrefs.GetInt("nMaxDieCount", 0));
+        Assert.Contains("LifePopup", Play("click UI/Lose/Regame", "show GameDataManager"));
+        Assert.Contains("scene WORLD", Play("click GameDataManager/LifePopup/Close", "click UI/Lose/Quit", "wait 5"));
+    }
+}
