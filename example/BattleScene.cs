@@ -106,7 +106,7 @@ static class BattleScene
     static GameObject Fighter(string name, string id, bool enemy, float speed, float range, bool heals)
     {
         GameObject go = new GameObject(name) { layer = enemy ? Enemy : Ally };
-        CharacterData c = Build.Add<CharacterData>(go, "sCharID", id, "isEnemy", enemy, "fMoveSpeed", speed, "fDeadLine", 45f,
+        CharacterData c = Build.Add<CharacterData>(go, "sCharID", id, "isEnemy", enemy, "fMoveSpeed", speed, "fDeadLine", 50f,
             "SpineBoneAnim", Build.Add<SkeletonAnimation>(go), "tTargetable", Build.Add<Targetable>(go),
             "tTracker", Tracker(go, range, enemy != heals ? Ally : Enemy), "pgb_HP", Add<tk2dUIProgressBar>("HP", go.transform));
         if (enemy) go.AddComponent<CapsuleCollider>();
@@ -251,7 +251,7 @@ static class BattleScene
         // ---- the allies' pools ----
         Transform unitRoot = Obj("Units", game, -46, Ground).transform;
         PlayerRespawner respawner = Add<PlayerRespawner>("PlayerRespawner", game, "parent_Etc", unitRoot, "parent_Hero", unitRoot,
-            "endPosition", new Vector3(45, Ground, 0), "pf_Dog", Prefab("Prefabs/Char/Unit/Dog"), "pf_Mummy", Prefab("Prefabs/Char/Unit/Mummy"),
+            "endPosition", new Vector3(50, Ground, 0), "pf_Dog", Prefab("Prefabs/Char/Unit/Dog"), "pf_Mummy", Prefab("Prefabs/Char/Unit/Mummy"),
             "pf_Archer", Prefab("Prefabs/Char/Unit/Archer"), "pf_Healer", Prefab("Prefabs/Char/Unit/Healer"), "pf_Franken", Prefab("Prefabs/Char/Unit/Franken"));
 
         // ---- the battle UI ----

@@ -471,7 +471,8 @@ public class CharacterData : MonoBehaviour
     }
 
     /// <summary>
-    /// Back is right for an enemy and left for an ally, never past the screen's left edge.
+    /// Back is right for an enemy and left for an ally, never past the screen's left edge nor, for an enemy,
+    /// past where the enemies come in.
     /// </summary>
     private void Push(float distance)
     {
@@ -482,10 +483,8 @@ public class CharacterData : MonoBehaviour
         Vector3 position = tMyTrans.position;
         position.x += isEnemy ? distance : -distance;
         float left = MonoSingleton<GameInterface>.inst.startingPoint;
-        if (position.x < left)
-        {
-            position.x = left;
-        }
+        float right = MonoSingleton<GameInterface>.inst.managerEnemyRespawner.respawnPosition.x;
+        position.x = System.Math.Clamp(position.x, left, isEnemy ? right : position.x);
         tMyTrans.position = position;
     }
 

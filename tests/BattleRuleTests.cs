@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,13 +7,19 @@ using Xunit;
 public class BattleRuleTests : BattleTest
 {
     [Fact]
-    public void AfterTheLastWavePlayLeadsToTheEndingWithoutAHeart()
+    public void WinningTheLastWavePlaysTheEndingAndPlayLeadsThereAgainWithoutAHeart()
     {
-        Stage(100);
-        Start();
-        Assert.Contains("scene ENDING", Play("click WORLD/Menu/Play", "wait 5"));
-        Assert.Equal(5, HeartData.HeartNum());
+        TopLevels();
+        Fight(99);
+        string o = Play("click UI/Top/Auto");
+        for (int t = 0; t < 200 && !o.Contains("Story"); t += 2) o = Play("key Alpha1", "key Alpha2", "key Alpha3", "wait 2", "show UI");
+        Assert.DoesNotContain("Lose", o);
+        Assert.Contains("scene ENDING", Play("click UI/Story", "wait 5"));
         Assert.Equal("100", PlayerPrefs.GetString("stage".Encryption(), "").Descryption());
+        int hearts = HeartData.HeartNum();
+        Assert.Contains("scene WORLD", Play("click ENDING/Skip", "wait 5"));
+        Assert.Contains("scene ENDING", Play("click WORLD/Menu/Play", "wait 5"));
+        Assert.Equal(hearts, HeartData.HeartNum());
     }
 
     [Fact]
@@ -59,9 +64,7 @@ public class BattleRuleTests : BattleTest
     [Fact]
     public void ChapterEndWinShowsTheBannerTheNewWeaponTheRewardBoxAndAnOffer()
     {
-        // The hero and every unit at their top level, so that the wave can be won.
-        string[] ids = (string[])typeof(CharacterStats).GetField("playerID", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        for (int i = 0; i < ids.Length; i++) PlayerPrefs.SetString(ids[i] + "Lv", (CharacterStats.PlayerMaxLevel[i] - 1).ToString().Encryption());
+        TopLevels();
         Assert.Contains("CountDown anim=bonus-start", Fight(19) + Play("wait 1", "show UI/CountDown"));
         string o = PlayUntil("UI/Win", "Get", 120);
         Assert.Matches("Chapter\\s+Title \"The Quiet Village\"\\s+Num \"Chapter 1\"", o);

@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
@@ -27,6 +28,15 @@ public abstract class BattleTest : GameTest
         string o = Play("show " + path);
         for (float t = 0; t < seconds && !o.Contains(text); t += 1 / 6f) o = Play("wait 0.1", "show " + path);
         return o;
+    }
+
+    /// <summary>
+    /// The hero and every unit at their top level, so that a late wave can be won.
+    /// </summary>
+    protected static void TopLevels()
+    {
+        string[] ids = (string[])typeof(CharacterStats).GetField("playerID", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        for (int i = 0; i < ids.Length; i++) PlayerPrefs.SetString(ids[i] + "Lv", (CharacterStats.PlayerMaxLevel[i] - 1).ToString().Encryption());
     }
 
     protected static int Points()
