@@ -85,10 +85,10 @@ public class ServiceTests : GameTest
         Start();
         LogManager logger = GameObject.Find("GameDataManager/LogManager").GetComponent<LogManager>();
         logger.Key = "testlogkey";
-        logger.StartCoroutine(logger.InAppLog("com.zenlalix.crossroad.gold1", "GPA.1", "sig", "google"));
+        logger.StartCoroutine(logger.InAppLog("gold1", "GPA.1", "sig", "google"));
         Assert.True(Until(() => log.ToString().Contains("Log Complete")));
         logger.Key = "another key";
-        logger.StartCoroutine(logger.InAppLog("com.zenlalix.crossroad.gold1", "GPA.2", "sig", "google"));
+        logger.StartCoroutine(logger.InAppLog("gold1", "GPA.2", "sig", "google"));
         Assert.True(Until(() => log.ToString().Contains("Log Fail")));
     }
 
