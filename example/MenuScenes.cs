@@ -379,11 +379,10 @@ static class MenuScenes
             s.gameObject.AddComponent<tk2dSprite>();
             s.gameObject.AddComponent<UISprite>().color = Color.gray;
             SkillStats st = stats[i] = s.gameObject.AddComponent<SkillStats>();
-            // The skill table's rows are keyed by the encrypted skill names. Every skill can be
-            // bought; its lock button (named by its index) tells the waves it waits for.
+            // The skill table's rows are keyed by the encrypted skill names. A skill not bought
+            // shows its Locked group; its lock button (named by its index) opens the panel.
             st.type = skillNames[i].Encryption();
             st.strInfo = skillInfo[i];
-            st.isLock = false;
             st.Label_Level = Label("Level", s);
             st.Label_Atk = Label("Atk", s);
             st.Label_Cooldown = Label("Cooldown", s);

@@ -266,14 +266,15 @@ public class SkillInfomanager : MonoBehaviour
 
     void BuySkill()
     {
+        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting((ePopupType)(int.Parse(currentSkill.name) + 10), true, currentSkill, BaughtSkill);
     }
 
     /// <summary>
-    /// Raises the stored level, then refreshes so the price and button group match the new level.
+    /// Runs once the popup has raised the stored level, so the price and button group match the
+    /// new level.
     /// </summary>
     void BaughtSkill()
     {
-        SkillDataStats.SetSkillLevel(currentSkill.type);
         currentSkill.RefreshStats();
         // Calls CheckSkill through btn_Skill, which requires the SkillStats object to share the
         // button's numeric name.
@@ -282,11 +283,11 @@ public class SkillInfomanager : MonoBehaviour
 
     void UpgradeSkill()
     {
+        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting((ePopupType)(int.Parse(currentSkill.name) + 10), false, currentSkill, UpgradedSkill);
     }
 
     void UpgradedSkill()
     {
-        SkillDataStats.SetSkillLevel(currentSkill.type);
         currentSkill.RefreshStats();
         CheckSkill(btn_Skill[int.Parse(currentSkill.name)]);
     }

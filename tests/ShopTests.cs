@@ -45,25 +45,29 @@ public class ShopTests : GameTest
     [Fact]
     public void SkillsAreBoughtUpgradedEquippedAndLockedByWave()
     {
+        Stage(10);
         Start();
-        MoneyData.SetValue("1000");
+        MoneyData.SetValue("600");
         Play("click WORLD/Menu/Shop", "wait 4");
-        string o = Play("click Tabs/Skill", "click Skills/List/0/Buy", "show SkillPopup");
+        string o = Play("click Tabs/Skill", "click Skills/List/1/1", "click Skills/Buy", "show SkillPopup");
         Assert.Matches("CurrentLevel \"Lv 1\"[\\s\\S]*Price \"0\"[\\s\\S]*Title \"Buy\"", o);
-        o = Play("click SkillPopup/Pop/Upgrade", "click Skills/List/0/Upgrade", "show SkillPopup");
-        Assert.Matches("CurrentLevel \"Lv 1\"\\s+CurrentDamage \"20\"\\s+CurrentCoolTime \"10\"\\s+NextLevel \"Lv 2\"\\s+NextDamage \"22\"\\s+NextCoolTime \"9.8\"\\s+Price \"300\"[\\s\\S]*Title \"Upgrade\"", o);
-        o = Play("click SkillPopup/Pop/Upgrade", "show Skills/List/0", "show TopUI/Coin");
-        Assert.Matches("Level \"Lv.2\"\\s+Atk \"22\"\\s+Cooldown \"9.8\"[\\s\\S]*Upgrade\\s+Label_Gold \"340\"", o);
-        Assert.Contains("Coin \"700\"", o);
-        o = Play("click Skills/List/1/Buy", "click SkillPopup/Pop/Upgrade", "click Skills/List/1", "show Skills/Slot");
-        Assert.Matches("Slot\\s+0\\s+1\\n", o);
+        o = Play("click SkillPopup/Pop/Upgrade", "show Skills/List/1", "click Skills/Upgrade", "show SkillPopup");
+        Assert.Matches("Level \"Lv.1\"[\\s\\S]*Upgrade\\s+Label_Gold \"300\"", o);
+        Assert.Matches("CurrentLevel \"Lv 1\"\\s+CurrentDamage \"8\"\\s+CurrentCoolTime \"15\"\\s+NextLevel \"Lv 2\"\\s+NextDamage \"9\"\\s+NextCoolTime \"14.7\"\\s+Price \"300\"[\\s\\S]*Title \"Upgrade\"", o);
+        o = Play("click SkillPopup/Pop/Upgrade", "show Skills", "show TopUI/Coin");
+        Assert.Matches("Price \"340\"[\\s\\S]*Slot\\s+0\\s+1\\n[\\s\\S]*Level \"Lv.2\"\\s+Atk \"9\"\\s+Cooldown \"14.7\"\\s+1\\s+Upgrade\\s+Label_Gold \"340\"", o);
+        Assert.Contains("Coin \"300\"", o);
         Assert.Equal("1", CharacterItem.GetSkillRight().Descryption());
         ServerUserData("equipright", "1".Encryption());
+        // Without enough gold the popup opens the coin shop and the skill stays as it is.
+        o = Play("click Skills/Upgrade", "click SkillPopup/Pop/Upgrade", "show Skills/List/1", "show GameDataManager", "show TopUI/Coin");
+        Assert.Matches("Level \"Lv.2\"[\\s\\S]*ALL_SHOP_Popup\\s+Gold[\\s\\S]*Coin \"300\"", o);
         o = Play("click Skills/Cancel/1", "click Skills/List/5/5", "show Skills");
         Assert.Equal("-1", CharacterItem.GetSkillRight().Descryption());
         Assert.Matches("Slot\\s+0\\s+Cancel", o);
         Assert.Contains("Unlock \"Need Clear 36 Wave\"", o);
         Assert.Contains("  Locked\n", o);
+        Assert.DoesNotContain("Buy", o);
         string stored = "-1".Encryption();
         Assert.Contains(System.Text.Json.JsonSerializer.Serialize(stored), ServerUserData("equipright", stored));
     }
