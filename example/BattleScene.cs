@@ -266,17 +266,17 @@ static class BattleScene
         RespawnPointManager points = Add<RespawnPointManager>("Point", top, "txt_Point", Label("Point", top, "0"));
         points.enabled = false;
 
-        // The rage button: three skulls fill from the deaths; the run starts from the hero's side.
+        // The rage button: three skulls fill from the deaths; the run starts from the hero.
         GameObject angry = Obj("Angry", top);
         angry.AddComponent<AudioSource>().clip = new AudioClip { name = "angry" };
-        SkeletonAnimation run = Add<SkeletonAnimation>("AngryRun", hero);
+        SkeletonAnimation run = Add<SkeletonAnimation>("AngryRun", p);
         run.gameObject.AddComponent<Cross_AngrySkill>();
-        GameObject birds = Obj("Birds", hero);
+        GameObject birds = Obj("Birds", p);
         birds.AddComponent<ParticleSystem>();
         Build.Add<Cross_AngrySkillBtn>(angry, "Btn_AngrySkill", Build.Add<UIEventListener>(angry), "AngryGauge", Add<UIProgressBar>("Gauge", angry.transform),
             "SkillOn", Off(Obj("SkillOn", angry.transform)), "Label_DieCount", Label("DieCount", angry.transform, "0/3"),
             "SkelSprite", new[] { Sprite("Skull0", angry.transform), Sprite("Skull1", angry.transform), Sprite("Skull2", angry.transform) },
-            "tParent", hero, "Spine_Angry", run, "tweenAngry", Tween<TweenPosition>(run.gameObject, 1.5f),
+            "tParent", p, "Spine_Angry", run, "tweenAngry", Tween<TweenPosition>(run.gameObject, 1.5f),
             "go_AngrySprite", Off(Obj("AngrySprite", ui)), "NGUICamera", uiCam,
             "BirdEvent", Build.Add<Cross_BirdEvent>(birds, "tTracker", Tracker(birds, 25, Enemy)));
         angry.GetComponent<Cross_AngrySkillBtn>().AngrySprite = Tween<TweenColor>(ui.Find("AngrySprite").gameObject, 0.5f);

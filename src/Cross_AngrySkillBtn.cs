@@ -10,7 +10,7 @@ public class Cross_AngrySkillBtn : MonoSingleton<Cross_AngrySkillBtn> {
     void Start () {
 		Btn_AngrySkill.onClick = AngryAttack;
 		// 캐릭터 정보 불러오기.	
-		mData = CharacterStats.GetCharacterData("player".Encryption(),int.Parse(CharacterStats.GetLevel("player".Encryption()).Descryption()));
+		mData = CharacterStats.GetCharacterData(MonoSingleton<GameInterface>.inst.managerPlayer.sCharID,int.Parse(CharacterStats.GetLevel(MonoSingleton<GameInterface>.inst.managerPlayer.sCharID).Descryption()));
 		Debug.Log("PlayerPrefs.GetInt ?? : " + PlayerPrefs.GetInt("nDieCount",0));
 		ValueCheck();
 	}

@@ -116,7 +116,7 @@ public class _GameUIManager : MonoSingleton<_GameUIManager> {
             text_Speed.text = "x" + nSpeedNum;
         }
 
-        Label_Player.text = "Lv." + (int.Parse(CharacterStats.GetLevel("player".Encryption()).Descryption()) + 1).ToString();
+        Label_Player.text = "Lv." + (int.Parse(CharacterStats.GetLevel(MonoSingleton<GameInterface>.inst.managerPlayer.sCharID).Descryption()) + 1).ToString();
     }
 
     IEnumerator SpeedCheck()

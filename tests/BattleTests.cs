@@ -162,13 +162,22 @@ public class BattleTests : BattleTest
     }
 
     [Fact]
-    public void RageGaugeShowsTheSavedDeaths()
+    public void RageChargeOfTwoDeathsRunsBlueAndTakesATenthOfTheHerosMaxHpOffEachEnemyItMeets()
     {
-        // Launching the charge throws (Cross_AngrySkillBtn looks the hero up by "player".Encryption()), so only the gauge.
+        string hero = ((string[])typeof(CharacterStats).GetField("playerID", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))[0];
+        PlayerPrefs.SetString(hero + "Lv", "2".Encryption());
         PlayerPrefs.SetInt("nDieCount", 2);
         Fight(6);
-        Assert.Matches("Angry\\s+Gauge value=1\\s+SkillOn\\s+DieCount \"2/3\"\\s+Skull0 \\[angry_skull_on\\]\\s+Skull1 \\[angry_skull_on\\]\\s+Skull2 \\[angry_skull\\]",
-            Play("show UI/Top/Angry"));
+        Assert.Matches("Level \"Lv.3\"[\\s\\S]*Gauge value=1\\s+SkillOn\\s+DieCount \"2/3\"\\s+Skull0 \\[angry_skull_on\\]\\s+Skull1 \\[angry_skull_on\\]\\s+Skull2 \\[angry_skull\\]",
+            Play("wait 5", "show UI/Top"));
+        // The first enemy, just out of the hero's reach, is met by the run before the hero can shoot it.
+        CharacterData first = GameObject.Find("Game/Enemies").transform.GetChild(0).GetComponent<CharacterData>();
+        while (first.transform.position.x > 8) Play("wait 0.1");
+        int hp = int.Parse(first.iHP);
+        Assert.Matches("AngryRun anim=blue-run[\\s\\S]*DieCount \"0/3\"", Play("click UI/Top/Angry", "wait 0.1", "show AngryRun", "show UI/Top/Angry"));
+        Assert.Equal(0, PlayerPrefs.GetInt("nDieCount", -1));
+        Play("wait 1.4");
+        Assert.Equal(hp - int.Parse(CharacterStats.GetCharacterData(hero, 2).dataMaxHP.Descryption()) / 10, int.Parse(first.iHP));
     }
 
     [Fact]
@@ -238,7 +247,7 @@ public class BattleTests : BattleTest
     }
 
     [Fact]
-    public void DeadHeroRevivesForThreeHeartsWithFullHpAndTheRageGaugeFilled()
+    public void DeadHeroRevivesForThreeHeartsWithFullHpAndTheRageChargeOfOneDeathRunsBlackWithTheBirds()
     {
         Fight(59);
         Play("wait 4", "press UI/Bottom/Right", "wait 4", "release UI/Bottom/Right");
@@ -256,6 +265,9 @@ public class BattleTests : BattleTest
         Assert.Equal(1, HeartData.HeartNum());
         Play("wait 1");
         Assert.True(Points() > points);
+        // One death launches the black run with the birds.
+        Assert.Matches("Player[\\s\\S]*Birds[\\s\\S]*AngryRun anim=black-run", Play("click UI/Top/Angry", "wait 0.1", "show Game/Hero", "show AngryRun"));
+        Assert.Contains("DieCount \"0/3\"", Play("show UI/Top/Angry"));
     }
 
     [Fact]
