@@ -63,7 +63,7 @@ static class BattleScene
 
     static T Add<T>(string path, Transform parent, params object[] fields) where T : Component
     {
-        return Build.Add<T>(Build.Obj(path, parent), fields);
+        return Build.Add<T>(Obj(path, parent), fields);
     }
 
     static GameObject Off(GameObject go) { go.SetActive(false); return go; }
@@ -320,16 +320,7 @@ static class BattleScene
 
         // ---- intro, results and popups ----
         GameObject story = Obj("Story", ui);
-        Build.Add<UIEventListener>(story, "onClick", (UIEventListener.VoidDelegate)(go =>
-        {
-            go.SetActive(false);
-            // Shown again after the last wave's win: the stage is recorded and the ending plays.
-            if (MonoSingleton<GameInterface>.inst.gameState == GAMESTATE.win)
-            {
-                MonoSingleton<GameInterface>.inst.winEffect.EndingOff();
-                MonoSingleton<GameDataManager>.inst.Go_Scene("ENDING", false);
-            }
-        }));
+        Build.Add<UIEventListener>(story, "onClick", (UIEventListener.VoidDelegate)(go => go.SetActive(false)));
         Label("Label", story.transform, "TAP TO FIGHT");
         Off(story);
         SkeletonAnimation countDown = Add<SkeletonAnimation>("CountDown", ui);

@@ -238,6 +238,8 @@ static class MenuScenes
 
         // The hero with the five guns and swords it may hold; its walk tween ends in WalkFinish.
         GameObject player = Obj("Map/Player", ui);
+        // A new player stands at the first wave spot; after a clear the map places it itself.
+        player.transform.localPosition = new Vector3(-450, -40, 0);
         player.AddComponent<SkeletonAnimation>();
         Tween<TweenPosition>(player, 1.5f, m.WalkFinish);
         m.tPlayer = player.transform;

@@ -52,7 +52,7 @@ public class Claymore : MonoBehaviour {
         VolumeManager.RemoveVolumeController(source_Effect, SOUNDTYPE.SOUND);
         isSkillOn = false;
         go_ExplorerEffect.SetActive(false);
-        DestroyObject(gameObject);
+        gameObject.SetActive(false);
     }
 
     void OnTriggerStay(Collider other)
@@ -77,7 +77,7 @@ public class Claymore : MonoBehaviour {
                 tTracker.targets[i].transform.SendMessage("Hit", iDamage, SendMessageOptions.DontRequireReceiver);
             }
             gameObject.GetComponent<Renderer>().enabled = false;
-            // Destroyed after 7 seconds, which gives the explosion effect and sound time to
+            // Put away after 7 seconds, which gives the explosion effect and sound time to
             // finish.
             Invoke("SkillOff",7);
            

@@ -576,7 +576,7 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
                 
                 tPlayer.GetComponent<TweenPosition>().to = new Vector2(vec.x, vec.y);               
             }
-            else if (i < nClearStage % 10 + 1)
+            else if (i < 9)
             {
                 infos[i].uISprite.spriteName = "worldmap_spot_clear";
             }

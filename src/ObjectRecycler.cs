@@ -16,19 +16,20 @@ public class ObjectRecycler
 
     private List<Vector3> listStart = new List<Vector3>();
 
+    private GameObject prefab;
+
+    private Transform parent;
+
     public IEnumerator ObjectRecyclerThreading(GameObject prefab, int count, Transform parent)
     {
         // A pool filled again (a new battle scene) drops the copies of the old scene.
         listObject.Clear();
         listStart.Clear();
+        this.prefab = prefab;
+        this.parent = parent;
         for (int i = 0; i < count; i++)
         {
-            GameObject copy = Object.Instantiate(prefab);
-            copy.transform.parent = parent;
-            copy.transform.localPosition = prefab.transform.localPosition;
-            copy.SetActive(false);
-            listObject.Add(copy);
-            listStart.Add(copy.transform.localPosition);
+            GameObject copy = MakeCopy();
             if (i == 0)
             {
                 gameObject = copy;
@@ -37,8 +38,19 @@ public class ObjectRecycler
         }
     }
 
+    private GameObject MakeCopy()
+    {
+        GameObject copy = Object.Instantiate(prefab);
+        copy.transform.parent = parent;
+        copy.transform.localPosition = prefab.transform.localPosition;
+        copy.SetActive(false);
+        listObject.Add(copy);
+        listStart.Add(copy.transform.localPosition);
+        return copy;
+    }
+
     /// <summary>
-    /// Wakes the first inactive copy at its starting place; does nothing while every copy is out.
+    /// Wakes the first inactive copy at its starting place; while every copy is out, makes one more.
     /// </summary>
     public void AwakeNext()
     {
@@ -51,6 +63,7 @@ public class ObjectRecycler
                 return;
             }
         }
+        MakeCopy().SetActive(true);
     }
 
     public int GetAliveCount()

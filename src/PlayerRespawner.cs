@@ -83,8 +83,7 @@ public class PlayerRespawner : MonoBehaviour
 
     public static void HealerRespawn()
     {
-        // Healer and Franken are limited to one alive at a time. Other units spawn on each call
-        // until their pool runs out.
+        // Healer and Franken are limited to one alive at a time. Other units spawn on each call.
         if (PlayerRespawner.rc_Healer.GetAliveCount() == 0)
         {
             PlayerRespawner.rc_Healer.AwakeNext();

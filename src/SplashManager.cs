@@ -17,6 +17,8 @@ public class SplashManager : MonoBehaviour {
         if( Tapjoy.IsConnected == false ) {
             Tapjoy.Connect();
         }
+        // The ads object lives on across scenes, so it is connected once, here at the start.
+        MonoSingleton<AdmobManager>.inst.Admob_Connect();
 
     }
 	

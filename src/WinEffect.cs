@@ -665,6 +665,8 @@ public class WinEffect : MonoBehaviour
             ResultPopup.SetActive(false);
 
             MonoSingleton<GameInterface>.inst.go_Story.SetActive(true);
+            // The story's tap now records the last stage and plays the ending.
+            MonoSingleton<GameInterface>.inst.go_Story.GetComponent<UIEventListener>().onClick = OnEnding;
             MonoSingleton<GoogleService>.inst.Achievement_Complete((int)GoogleService.AchievementKind.ACHIVE024_ALLCHAPTERCLEAR);
 
             return;
@@ -783,6 +785,12 @@ public class WinEffect : MonoBehaviour
         MonoSingleton<GameDataManager>.inst.nSetPoint = 0.0f;
 
         MonoSingleton<GameDataManager>.inst.ClearCurrentStage();
+    }
+
+    void OnEnding(GameObject go)
+    {
+        EndingOff();
+        MonoSingleton<GameDataManager>.inst.Go_Scene("ENDING", false);
     }
 
     /// <summary>

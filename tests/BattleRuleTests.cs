@@ -18,6 +18,7 @@ public class BattleRuleTests : BattleTest
         Assert.Equal("100", PlayerPrefs.GetString("stage".Encryption(), "").Descryption());
         int hearts = HeartData.HeartNum();
         Assert.Contains("scene WORLD", Play("click ENDING/Skip", "wait 5"));
+        Assert.Equal(10, Count(Play("show WORLD/Map/Theme9"), "[worldmap_spot_clear]"));
         Assert.Contains("scene ENDING", Play("click WORLD/Menu/Play", "wait 5"));
         Assert.Equal(hearts, HeartData.HeartNum());
     }
@@ -34,6 +35,43 @@ public class BattleRuleTests : BattleTest
         Assert.InRange(Points() - points, 19, 22);
         Assert.Contains("\"125\"", Play("wait 22", "show UI/Top/Point"));
         Assert.Contains("\"125\"", Play("wait 3", "show UI/Top/Point"));
+    }
+
+    [Fact]
+    public void EveryMummyPaidForComesWhenThePoolOfFiveIsOut()
+    {
+        Fight(6);
+        for (int i = 0; i < 6; i++)
+        {
+            PlayUntil("UI/Bottom/Unit1", "Full", 10);
+            Play("key Alpha2", "wait 0.1");
+        }
+        Assert.Equal(6, Count(Play("show Game/Units"), "Mummy(Clone)"));
+    }
+
+    [Fact]
+    public void AutoPlayWalksUpToThirtyFromTheFirstEnemy()
+    {
+        Fight(6);
+        Play("wait 4", "click UI/Top/Auto");
+        for (int i = 0; i < 100 && !log.ToString().Contains("Auto Forward stop"); i++) Play("wait 0.1");
+        Transform enemy = GameObject.Find("Game/Enemies").transform.GetChild(0);
+        Assert.InRange(enemy.position.x - GameObject.Find("Game/Hero/Player").transform.position.x, 29f, 31f);
+    }
+
+    [Fact]
+    public void TheSlotsClaymoreGoesOffAgainAfterItsCooldown()
+    {
+        PlayerPrefs.SetString("equipright".Encryption(), "5".Encryption());
+        Fight(15);
+        Play("wait 4");
+        for (int i = 0; i < 2; i++)
+        {
+            // Laid ahead of the line where the enemies stop; the hero steps back and a skeleton walks onto it.
+            PlayUntil("UI/Bottom/Skill1", "Skill1 value=1", 25);
+            Play("press UI/Bottom/Right", "wait 3", "release UI/Bottom/Right", "key Keypad2", "press UI/Bottom/Left", "wait 3", "release UI/Bottom/Left");
+            Assert.Contains("Explosion", PlayUntil("Skills/Claymore", "Explosion", 15));
+        }
     }
 
     [Fact]

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -93,26 +91,19 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void AdsConnectAndTheExitPopupShowsAnInterstitial()
+    public void AdsConnectAtTheStartAndEachExitPopupShowsAnInterstitial()
     {
         PlayerPrefs.SetInt("admob4", 1);
         Start();
-        AdmobManager ads = AdmobManager.inst;
-        // Public calls: nothing in the scripts connects the ads or requests the banner.
-        ads.Admob_Connect();
-        ads.RequestBanner();
-        Play("wait 0.1");
-        FieldInfo field = typeof(AdmobManager).GetField("interstitial", BindingFlags.NonPublic | BindingFlags.Instance);
-        InterstitialAd first = (InterstitialAd)field.GetValue(ads);
-        Assert.True(ads.isConnectCheck && first.IsLoaded() && ads.bBannerLoad);
-        Play("click WORLD/Popups/Notice/Close", "key Escape", "key Escape");
-        Assert.Contains("HandleAdClosed event received", log.ToString());
-        Assert.NotSame(first, field.GetValue(ads));
-        Assert.True(((InterstitialAd)field.GetValue(ads)).IsLoaded());
-        Assert.False(ads.bInterstitial);
-        ads.ShowRewardBasedVideo();   // a public call too
-        Assert.Matches("HandleRewardBasedVideoOpened[\\s\\S]*HandleRewardBasedVideoStarted[\\s\\S]*HandleRewardBasedVideoClosed", log.ToString());
-        Assert.True(RewardBasedVideoAd.Instance.IsLoaded());
+        Assert.Contains("HandleRewardBasedVideoLoaded", log.ToString());
+        // The first Escape closes the tutorial, the next opens the exit popup.
+        Assert.StartsWith("EXIT_Popup", Play("click WORLD/Popups/Notice/Close", "key Escape", "key Escape", "show GameDataManager/EXIT_Popup"));
+        Play("key Escape", "key Escape");
+        // The shown interstitial is replaced by a new one, which the next popup shows.
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(log.ToString(), "HandleAdOpened event received\n[\\s\\S]*?HandleAdClosed event received").Count);
+        AdmobManager.inst.RequestBanner();   // public calls
+        AdmobManager.inst.ShowRewardBasedVideo();
+        Assert.Matches("HandleOnAdLoaded[\\s\\S]*HandleRewardBasedVideoOpened[\\s\\S]*HandleRewardBasedVideoStarted[\\s\\S]*HandleRewardBasedVideoClosed", log.ToString());
     }
 
     [Fact]

@@ -41,6 +41,7 @@ public class WorldTests : GameTest
             "click UI/Win/Result/Quit", "wait 0.8", "show WORLD/Map");
         Assert.Contains("scene WORLD", o);
         Assert.Matches("Theme0[\\s\\S]*Player anim=Walk", o);
+        Assert.Equal(9, System.Text.RegularExpressions.Regex.Matches(o, "worldmap_spot_clear").Count);
         Assert.InRange(GameObject.Find("WORLD/Map/Player").transform.localPosition.x, 451f, 749f);
         Assert.Equal("10", PlayerPrefs.GetString("stage".Encryption(), "").Descryption());
         o = Play("wait 4", "show WORLD/Map");
