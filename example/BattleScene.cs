@@ -1,9 +1,9 @@
 using System;
-using System.Reflection;
 using SmoothMoves;
 using Spine.Unity;
 using TargetPro;
 using UnityEngine;
+using static Build;
 
 /// <summary>
 /// The battle scene "_game" as the editor holds it, and the prefabs it loads: the summoned units and the
@@ -52,45 +52,9 @@ static class BattleScene
         EngineHost.RegisterPrefab("Prefabs/UI/SkillEmpty", () => new GameObject("SkillEmpty"));
     }
 
-    // ---- small builders ----
-
-    static GameObject Obj(string path, Transform parent, float x = 0, float y = 0)
-    {
-        GameObject go = Build.Obj(path, parent);
-        go.transform.localPosition = new Vector3(x, y, 0);
-        return go;
-    }
-
-    static T Add<T>(string path, Transform parent, params object[] fields) where T : Component
-    {
-        return Build.Add<T>(Obj(path, parent), fields);
-    }
-
-    static GameObject Off(GameObject go) { go.SetActive(false); return go; }
-
-    static UILabel Label(string path, Transform parent, string text = "") { return Add<UILabel>(path, parent, "text", text); }
-
-    static UISprite Sprite(string path, Transform parent, string name = null) { return Add<UISprite>(path, parent, "spriteName", name); }
-
-    static UIEventListener Button(string path, Transform parent, UIEventListener.VoidDelegate onClick = null)
-    {
-        return Add<UIEventListener>(path, parent, "onClick", onClick);
-    }
-
-    static T Tween<T>(GameObject go, float duration, Action onFinished = null) where T : UITweener
-    {
-        T tween = Build.Add<T>(go, "duration", duration);
-        tween.enabled = false;
-        if (onFinished != null) tween.onFinished.Add(onFinished);
-        return tween;
-    }
+    // ---- small builders of this scene ----
 
     static AudioClip[] Clips(params string[] names) { return Array.ConvertAll(names, n => new AudioClip { name = n }); }
-
-    static string[] Ids(Type type, string field)
-    {
-        return (string[])type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-    }
 
     static GameObject Prefab(string path) { return (GameObject)Resources.Load(path); }
 

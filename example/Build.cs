@@ -4,14 +4,15 @@ using UnityEngine;
 
 /// <summary>
 /// What the Unity editor does for a scene: makes GameObjects along a path, adds components and fills
-/// their inspector fields by name.
+/// their inspector fields by name. The scenes use these builders without the class name.
 /// </summary>
-static class Build
+public static class Build
 {
     /// <summary>
-    /// Returns the object at "a/b/c" under parent (or at the scene root), making each missing step.
+    /// Returns the object at "a/b/c" under parent (or at the scene root), making each missing step,
+    /// and places it at (x, y) in its parent.
     /// </summary>
-    public static GameObject Obj(string path, Transform parent = null)
+    public static GameObject Obj(string path, Transform parent = null, float x = 0, float y = 0)
     {
         GameObject go = null;
         foreach (string name in path.Split('/'))
@@ -28,6 +29,7 @@ static class Build
             }
             parent = go.transform;
         }
+        go.transform.localPosition = new Vector3(x, y, 0);
         return go;
     }
 
@@ -43,6 +45,44 @@ static class Build
             Set(c, (string)fields[i], fields[i + 1]);
         }
         return c;
+    }
+
+    /// <summary>
+    /// Adds T to the object at path under parent and sets the given fields.
+    /// </summary>
+    public static T Add<T>(string path, Transform parent, params object[] fields) where T : Component
+    {
+        return Add<T>(Obj(path, parent), fields);
+    }
+
+    public static GameObject Off(GameObject go) { go.SetActive(false); return go; }
+
+    public static UILabel Label(string path, Transform parent, string text = "") { return Add<UILabel>(path, parent, "text", text); }
+
+    public static UISprite Sprite(string path, Transform parent, string name = null) { return Add<UISprite>(path, parent, "spriteName", name); }
+
+    public static UIEventListener Button(string path, Transform parent, UIEventListener.VoidDelegate onClick = null)
+    {
+        return Add<UIEventListener>(path, parent, "onClick", onClick);
+    }
+
+    /// <summary>
+    /// A tween that waits to be played, calling onFinished at its end.
+    /// </summary>
+    public static T Tween<T>(GameObject go, float duration, Action onFinished = null) where T : UITweener
+    {
+        T tween = Add<T>(go, "duration", duration);
+        tween.enabled = false;
+        if (onFinished != null) tween.onFinished.Add(onFinished);
+        return tween;
+    }
+
+    /// <summary>
+    /// A private static string array of a game class, as it stands (the ids that rows and prefabs are typed by).
+    /// </summary>
+    public static string[] Ids(Type type, string field)
+    {
+        return (string[])type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 using System;
-using System.Reflection;
 using Spine.Unity;
 using UnityEngine;
+using static Build;
 
 /// <summary>
 /// The menu scenes as the editor holds them: Splash, Title, WORLD, SHOP and ENDING, and the objects
@@ -19,34 +19,7 @@ static class MenuScenes
         EngineHost.RegisterScene("ENDING", Ending);
     }
 
-    // ---- small builders ----
-
-    static GameObject Obj(string path, Transform parent) { return Build.Obj(path, parent); }
-
-    static T Add<T>(string path, Transform parent) where T : Component { return Build.Add<T>(Build.Obj(path, parent)); }
-
-    static GameObject Off(GameObject go) { go.SetActive(false); return go; }
-
-    static UILabel Label(string path, Transform parent, string text = "")
-    {
-        UILabel label = Add<UILabel>(path, parent);
-        label.text = text;
-        return label;
-    }
-
-    static UISprite Sprite(string path, Transform parent, string name = null)
-    {
-        UISprite sprite = Add<UISprite>(path, parent);
-        sprite.spriteName = name;
-        return sprite;
-    }
-
-    static UIEventListener Button(string path, Transform parent, UIEventListener.VoidDelegate onClick = null)
-    {
-        UIEventListener button = Add<UIEventListener>(path, parent);
-        button.onClick = onClick;
-        return button;
-    }
+    // ---- small builders of these scenes ----
 
     /// <summary>
     /// A popup with no script of its own: inactive, and its "Close" button hides it.
@@ -56,15 +29,6 @@ static class MenuScenes
         GameObject popup = Obj(path, parent);
         Button("Close", popup.transform, go => popup.SetActive(false));
         return Off(popup);
-    }
-
-    static T Tween<T>(GameObject go, float duration, Action onFinished = null) where T : UITweener
-    {
-        T tween = Build.Add<T>(go);
-        tween.duration = duration;
-        tween.enabled = false;
-        if (onFinished != null) tween.onFinished.Add(onFinished);
-        return tween;
     }
 
     static tk2dTextMesh Text(string path, Transform parent) { return Add<tk2dTextMesh>(path, parent); }
@@ -81,14 +45,6 @@ static class MenuScenes
     static AudioClip Clip(string name) { return new AudioClip { name = name }; }
 
     static readonly string[] SkillIndex = { "0", "1", "2", "3", "4", "5", "6", "7", "8" };
-
-    /// <summary>
-    /// A private static string array of a game class, as it stands (the shop rows' type values).
-    /// </summary>
-    static string[] Ids(Type type, string field)
-    {
-        return (string[])type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-    }
 
     // ---- kept across scenes ----
 
@@ -131,7 +87,6 @@ static class MenuScenes
         GameObject shop = Obj("ALL_SHOP_Popup", t);
         Cross_AllShopManager allShop = shop.AddComponent<Cross_AllShopManager>();
         allShop.go_Page = new[] { Obj("Gold", shop.transform), Obj("Skill", shop.transform) };
-        allShop.btn_Tab = new[] { Button("Tab/Gold", shop.transform), Button("Tab/Skill", shop.transform) };
         allShop.btn_Close = Button("Close", shop.transform);
         g.ALL_SHOP_Popup = Off(shop);
 
@@ -237,9 +192,8 @@ static class MenuScenes
         }
 
         // The hero with the five guns and swords it may hold; its walk tween ends in WalkFinish.
-        GameObject player = Obj("Map/Player", ui);
         // A new player stands at the first wave spot; after a clear the map places it itself.
-        player.transform.localPosition = new Vector3(-450, -40, 0);
+        GameObject player = Obj("Map/Player", ui, -450, -40);
         player.AddComponent<SkeletonAnimation>();
         Tween<TweenPosition>(player, 1.5f, m.WalkFinish);
         m.tPlayer = player.transform;

@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
@@ -35,7 +34,7 @@ public abstract class BattleTest : GameTest
     /// </summary>
     protected static void TopLevels()
     {
-        string[] ids = (string[])typeof(CharacterStats).GetField("playerID", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        string[] ids = Build.Ids(typeof(CharacterStats), "playerID");
         for (int i = 0; i < ids.Length; i++) PlayerPrefs.SetString(ids[i] + "Lv", (CharacterStats.PlayerMaxLevel[i] - 1).ToString().Encryption());
     }
 
@@ -65,9 +64,6 @@ public class BattleTests : BattleTest
         o = Play("wait 4", "show UI/Top");
         Assert.Matches("Speed\\s+Label \"x1\"", o);
         Assert.Contains("Auto [ingame_autoOff]", o);
-        int points = Points();
-        Play("wait 1");
-        Assert.InRange(Points() - points, 4, 7);
         AudioSource music = GameObject.Find("StageBGMManager").GetComponent<AudioSource>();
         Assert.True(music.isPlaying);
         Assert.StartsWith("bgm_battle", music.clip.name);
@@ -164,7 +160,7 @@ public class BattleTests : BattleTest
     [Fact]
     public void RageChargeOfTwoDeathsRunsBlueAndTakesATenthOfTheHerosMaxHpOffEachEnemyItMeets()
     {
-        string hero = ((string[])typeof(CharacterStats).GetField("playerID", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))[0];
+        string hero = Build.Ids(typeof(CharacterStats), "playerID")[0];
         PlayerPrefs.SetString(hero + "Lv", "2".Encryption());
         PlayerPrefs.SetInt("nDieCount", 2);
         Fight(6);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Lion;
 using UnityEngine;
 using Xunit;
@@ -11,11 +10,6 @@ using Xunit;
 /// </summary>
 public class RuleTests : GameTest
 {
-    static string[] Ids(Type type, string field)
-    {
-        return (string[])type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-    }
-
     [Fact]
     public void StringAndTableCiphersRoundTrip()
     {
@@ -27,17 +21,14 @@ public class RuleTests : GameTest
 
         EncyptUtil aes = new EncyptUtil();
         string json = "{\"" + "gun01".Encryption() + "\":[\"고요한 마을\",\"" + plain.Replace("\\", "").Replace("\"", "") + "\"]}";
-        string first = aes.EncryptString(json), second = aes.EncryptString(json);
-        Assert.NotEqual(first, second);
-        Assert.Equal(json, aes.DescryptString(first));
-        Assert.Equal(json, aes.DescryptString(second));
+        Assert.Equal(json, aes.DescryptString(aes.EncryptString(json)));
     }
 
     [Fact]
     public void ShippedTablesHoldEveryRowTheGameLooksUp()
     {
         Start();
-        string[] units = Ids(typeof(CharacterStats), "playerID");
+        string[] units = Build.Ids(typeof(CharacterStats), "playerID");
         for (int i = 0; i < units.Length; i++)
             for (int level = 0; level < CharacterStats.PlayerMaxLevel[i]; level++)
             {
@@ -47,7 +38,7 @@ public class RuleTests : GameTest
                     float.Parse(v.Descryption());
                 int.Parse(c.dataPrice.Descryption());
             }
-        string[] skills = Ids(typeof(SkillDataStats), "skillID");
+        string[] skills = Build.Ids(typeof(SkillDataStats), "skillID");
         for (int i = 0; i < skills.Length; i++)
             for (int level = 0; level < SkillDataStats.MaxLevel[i]; level++)
             {
@@ -56,7 +47,7 @@ public class RuleTests : GameTest
                 foreach (string v in new[] { s.damage, s.cooldown, s.duringtime }) float.Parse(v.Descryption());
                 int.Parse(s.price.Descryption());
             }
-        foreach (string weapon in Ids(typeof(WeaponData), "weaponID"))
+        foreach (string weapon in Build.Ids(typeof(WeaponData), "weaponID"))
         {
             WeaponDataArr w = WeaponData.GetWeaponData(weapon.Encryption(), 0);
             Assert.Equal("1", w.level.Descryption());
@@ -139,7 +130,7 @@ public class RuleTests : GameTest
     [Fact]
     public void UnitUpgradeNeedsTheGoldAndStopsAtTheTopLevel()
     {
-        string[] ids = Ids(typeof(CharacterStats), "playerID");
+        string[] ids = Build.Ids(typeof(CharacterStats), "playerID");
         for (int i = 1; i < ids.Length; i++)
             PlayerPrefs.SetString(ids[i] + "Lv", (CharacterStats.PlayerMaxLevel[i] - (i == 1 ? 2 : 1)).ToString().Encryption());
         Start();

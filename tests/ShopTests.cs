@@ -22,7 +22,7 @@ public class ShopTests : GameTest
         string o = Shop() + Play("show TopUI");
         Assert.Contains("Coin \"7000\"", o);
         Assert.Contains("Stage \"WAVE\\n5\"", o);
-        Assert.Matches("ALL_SHOP_Popup\\s+Gold\\s+Tab", Play("click TopUI/CoinShop", "show GameDataManager"));
+        Assert.Matches("ALL_SHOP_Popup\\s+Gold\\s+Close", Play("click TopUI/CoinShop", "show GameDataManager"));
         o = Play("click GameDataManager/ALL_SHOP_Popup/Close", "click TopUI/Back", "wait 4");
         Assert.Contains("scene WORLD", o);
     }

@@ -1,5 +1,3 @@
-using System.IO;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -20,26 +18,15 @@ public class SplashTests : GameTest
     }
 
     [Fact]
-    public void TitleLoadsTheTablesPreferringOnesSavedInTheDataFolder()
+    public void TitleLoadsTheTablesThenTheMap()
     {
-        // A hero table saved in the data folder, made as the game makes one: fill the rows, save.
-        string hp999 = "999".Encryption();
-        CharacterStats.LoadData();
-        string[] hero = CharacterStats.player[0];
-        string hp = hero[2];
-        hero[2] = hp999;
-        CharacterStats.SaveInitData();
-        hero[2] = hp;
-        File.Move(Path.Combine(Application.dataPath, "_systemData.txt"), Path.Combine(dataPath, "_systemData.txt"));
-        CharacterStats.isLoad = false;
-
+        // A table saved in the data folder winning over the shipped one: ServiceTests' table export.
         string o = Start(false) + Play("wait 3.35", "show Title");
         Assert.Contains("scene Title", o);
         Assert.DoesNotContain("scene WORLD", o);
         Assert.Matches("LoadingBar value=0\\.\\d", o);
         Assert.Contains("scene WORLD", Play("wait 4"));
-        Assert.True(SkillDataStats.isLoad && EnemyStats.isLoad && RespawnData.isLoad && WeaponData.isLoad && RewardStats.isLoad);
+        Assert.True(CharacterStats.isLoad && SkillDataStats.isLoad && EnemyStats.isLoad && RespawnData.isLoad && WeaponData.isLoad && RewardStats.isLoad);
         Assert.Equal(100, RespawnData.dataWaves.Count);
-        Assert.Equal("999", CharacterStats.GetCharacterData(hero[0], 0).dataMaxHP.Descryption());
     }
 }

@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>
 /// The world map's jobs (J3-J14, J20), played from the map as a player would.
 /// </summary>
-public class WorldTests : GameTest
+public class WorldTests : BattleTest
 {
     [Fact]
     public void MapShowsTheSavedProgress()
@@ -33,15 +33,13 @@ public class WorldTests : GameTest
     [Fact]
     public void PlayerWalksOffTheThemeAfterItsTenthWave()
     {
-        Stage(9);
         PlayerPrefs.SetInt("firstbattle", 1);
         PlayerPrefs.SetInt("popupstate", 2);
-        Start();
-        string o = Play("click WORLD/Menu/Play", "click GameDataManager/ADPopup/Close", "wait 5", "click UI/Story", "wait 90",
-            "click UI/Win/Result/Quit", "wait 0.8", "show WORLD/Map");
+        Fight(9);
+        string o = Play("wait 90", "click UI/Win/Result/Quit", "wait 0.8", "show WORLD/Map");
         Assert.Contains("scene WORLD", o);
         Assert.Matches("Theme0[\\s\\S]*Player anim=Walk", o);
-        Assert.Equal(9, System.Text.RegularExpressions.Regex.Matches(o, "worldmap_spot_clear").Count);
+        Assert.Equal(9, Count(o, "worldmap_spot_clear"));
         Assert.InRange(GameObject.Find("WORLD/Map/Player").transform.localPosition.x, 451f, 749f);
         Assert.Equal("10", PlayerPrefs.GetString("stage".Encryption(), "").Descryption());
         o = Play("wait 4", "show WORLD/Map");
@@ -147,12 +145,10 @@ public class WorldTests : GameTest
     [Fact]
     public void ReviewPopupAfterWave12OpensTheStorePage()
     {
-        Stage(12);
         PlayerPrefs.SetInt("firstbattle", 1);
         PlayerPrefs.SetInt("popupstate", 2);
-        Start();
-        string o = Play("click WORLD/Menu/Play", "click GameDataManager/ADPopup/Close", "wait 5", "click UI/Story", "wait 90",
-            "click UI/Win/Result/Quit", "wait 4", "show WORLD/Popups");
+        Fight(12);
+        string o = Play("wait 90", "click UI/Win/Result/Quit", "wait 4", "show WORLD/Popups");
         Assert.Contains("Review", o);
         o = Play("click WORLD/Popups/Review/Review", "show WORLD/Popups");
         Assert.Contains("opened https://play.google.com/store/apps/details?id=", o);
@@ -208,13 +204,15 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void CoinShopPopupSwitchesPagesAndCloses()
+    public void CoinShopPopupShowsThePageAskedForAndCloses()
     {
         Start();
         string o = Play("click WORLD/Popups/Notice/Close", "click WORLD/Menu/CoinShop", "show GameDataManager/ALL_SHOP_Popup");
-        Assert.Matches("ALL_SHOP_Popup\\s+Gold\\s+Tab", o);
-        o = Play("click GameDataManager/ALL_SHOP_Popup/Tab/Skill", "show GameDataManager/ALL_SHOP_Popup");
-        Assert.Matches("ALL_SHOP_Popup\\s+Skill\\s+Tab", o);
+        Assert.Matches("ALL_SHOP_Popup\\s+Gold\\s+Close", o);
+        Assert.DoesNotContain("ALL_SHOP", Play("key Escape", "show GameDataManager"));
+        // As a battle skill icon's shop button asks.
+        GameDataManager.inst.ALL_SHOP_PopupShow(Cross_AllShopManager.ShopType.Skill);
+        Assert.Matches("ALL_SHOP_Popup\\s+Skill\\s+Close", Play("show GameDataManager/ALL_SHOP_Popup"));
         Assert.DoesNotContain("ALL_SHOP", Play("click GameDataManager/ALL_SHOP_Popup/Close", "show GameDataManager"));
         Assert.Empty(MonoSingleton<GameDataManager>.inst.BackButtonAction);
     }
