@@ -1,5 +1,5 @@
 // Stand-in for the Google Mobile Ads plug-in: requests build, LoadAd raises OnAdLoaded, Show raises opening
-// then closed without showing anything; a rewarded video's OnAdRewarded fires only through GrantReward.
+// then closed without showing anything; a rewarded video never rewards.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -33,8 +33,7 @@ namespace GoogleMobileAds.Api
 
 	public static class MobileAds
 	{
-		internal static string AppId;
-		public static void Initialize(string appId) { AppId = appId; }
+		public static void Initialize(string appId) { }
 	}
 
 	/// <summary>What the three ad kinds share: loading, showing and their events.</summary>
@@ -78,10 +77,9 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView : AdBase
 	{
-		bool visible;
 		public BannerView(string adUnitId, AdSize adSize, int x, int y) { }
-		public void LoadAd(AdRequest request) { Load(request); visible = loaded; }
-		public void Hide() { visible = false; }
+		public void LoadAd(AdRequest request) { Load(request); }
+		public void Hide() { }
 	}
 
 	public class InterstitialAd : AdBase
@@ -95,7 +93,9 @@ namespace GoogleMobileAds.Api
 	{
 		public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
 		public event EventHandler<EventArgs> OnAdStarted;
+#pragma warning disable CS0067 // nothing is watched here, so nothing is rewarded
 		public event EventHandler<Reward> OnAdRewarded;
+#pragma warning restore CS0067
 
 		public void LoadAd(AdRequest request, string adUnitId) { Load(request); }
 
@@ -104,12 +104,6 @@ namespace GoogleMobileAds.Api
 			if (!Open()) return;
 			if (OnAdStarted != null) OnAdStarted(this, EventArgs.Empty);
 			Close();
-		}
-
-		/// <summary>Host / test hook: the viewer earned the reward.</summary>
-		public void GrantReward(string type, double amount)
-		{
-			if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = type, Amount = amount });
 		}
 	}
 }

@@ -7,19 +7,17 @@ using UnityEngine;
 
 public static class Localization
 {
-	static string mLanguage;
 	static string mLoaded;
 	static Dictionary<string, string> mDictionary;
 
-	/// <summary>The column that Get reads: GAME_LANGUAGE unless set here.</summary>
+	/// <summary>The column that Get reads: GAME_LANGUAGE, English by default.</summary>
 	public static string language
 	{
 		get
 		{
-			string lang = string.IsNullOrEmpty(mLanguage) ? Environment.GetEnvironmentVariable("GAME_LANGUAGE") : mLanguage;
+			string lang = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
 			return string.IsNullOrEmpty(lang) ? "English" : lang;
 		}
-		set { mLanguage = value; }
 	}
 
 	/// <summary>The text for key in the current language, or the key itself when it has none.</summary>

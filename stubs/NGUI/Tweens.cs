@@ -1,6 +1,6 @@
 // Stand-in for NGUI's tweens (UITweener, TweenPosition, TweenScale, TweenAlpha, TweenColor): while enabled,
-// each Update moves the factor over `duration` seconds toward the end it plays to, applies from..to, and at
-// the end disables itself and calls its onFinished callbacks (which the scene wires).
+// each Update moves the factor over `duration` seconds of unscaled time toward the end it plays to, applies
+// from..to, and at the end disables itself and calls its onFinished callbacks (which the scene wires).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,7 +8,6 @@ using UnityEngine;
 public abstract class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
-	public bool ignoreTimeScale = true;
 	/// <summary>Called each time the tween reaches its end (the scene's "On Finished" list).</summary>
 	public List<Action> onFinished = new List<Action>();
 
@@ -33,8 +32,7 @@ public abstract class UITweener : MonoBehaviour
 
 	public void Update()
 	{
-		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-		float step = duration > 0f ? delta / duration : 1f;
+		float step = duration > 0f ? Time.unscaledDeltaTime / duration : 1f;
 		mFactor += mForward ? step : -step;
 		if (mForward ? mFactor < 1f : mFactor > 0f) { Sample(mFactor); return; }
 		mFactor = mForward ? 1f : 0f;

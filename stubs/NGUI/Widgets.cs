@@ -48,12 +48,4 @@ public class UIEventListener : MonoBehaviour
 
 	public void OnClick() { if (onClick != null) onClick(gameObject); }
 	public void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
-
-	/// <summary>The listener on go, added when it has none.</summary>
-	public static UIEventListener Get(GameObject go)
-	{
-		UIEventListener listener = go.GetComponent<UIEventListener>();
-		if (listener == null) listener = go.AddComponent<UIEventListener>();
-		return listener;
-	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for SmoothMoves' BoneAnimation: clips with lengths (the host adds them), Play / isPlaying, the
-// indexer's AnimationState, mesh colour, recorded texture swaps, and the user / collider trigger delegates,
-// which the host's clip events call through FireUserTrigger / FireColliderTrigger.
+// indexer's AnimationState and mesh colour. Nothing is drawn, so a texture swap shows nothing, and no clip
+// has trigger events, so the registered trigger delegates are never called.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,7 +13,7 @@ namespace SmoothMoves
 
 	public class ColliderTriggerEvent
 	{
-		public enum TRIGGER_TYPE { ENTER, STAY, EXIT }
+		public enum TRIGGER_TYPE { ENTER }
 		public string tag;
 		public TRIGGER_TYPE triggerType;
 		public Collider otherCollider;
@@ -26,13 +26,9 @@ namespace SmoothMoves
 	{
 		/// <summary>Length in seconds of each clip by name (the host adds them).</summary>
 		public Dictionary<string, float> clipLengths = new Dictionary<string, float>();
-		/// <summary>Texture swaps so far: bone name to "newAtlas/newTexture".</summary>
-		public Dictionary<string, string> swappedTextures = new Dictionary<string, string>();
 		public Color mMeshColor = Color.white;
 		public bool updateColors;
 
-		UserTriggerDelegate userTrigger;
-		ColliderTriggerDelegate colliderTrigger;
 		string clip;
 		float time;
 
@@ -57,17 +53,9 @@ namespace SmoothMoves
 			if (time >= clipLengths[clip]) clip = null;
 		}
 
-		public void SwapBoneTexture(string boneName, string originalAtlasName, string originalTextureName, string newAtlasName, string newTextureName)
-		{
-			swappedTextures[boneName] = newAtlasName + "/" + newTextureName;
-		}
+		public void SwapBoneTexture(string boneName, string originalAtlasName, string originalTextureName, string newAtlasName, string newTextureName) { }
 
-		public void RegisterUserTriggerDelegate(UserTriggerDelegate userTriggerDelegate) { userTrigger += userTriggerDelegate; }
-		public void RegisterColliderTriggerDelegate(ColliderTriggerDelegate colliderTriggerDelegate) { colliderTrigger += colliderTriggerDelegate; }
-
-		/// <summary>Host hook: a clip's user trigger fires.</summary>
-		public void FireUserTrigger(UserTriggerEvent e) { if (userTrigger != null) userTrigger(e); }
-		/// <summary>Host hook: a clip's collider trigger fires.</summary>
-		public void FireColliderTrigger(ColliderTriggerEvent e) { if (colliderTrigger != null) colliderTrigger(e); }
+		public void RegisterUserTriggerDelegate(UserTriggerDelegate userTriggerDelegate) { }
+		public void RegisterColliderTriggerDelegate(ColliderTriggerDelegate colliderTriggerDelegate) { }
 	}
 }

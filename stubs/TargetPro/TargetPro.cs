@@ -8,7 +8,6 @@ namespace TargetPro
 	public struct Target
 	{
 		public Transform transform;
-		public Targetable targetable;
 	}
 
 	public class TargetList : List<Target> { }
@@ -44,7 +43,7 @@ namespace TargetPro
 				int i = distances.FindIndex(x => x > d);
 				if (i < 0) i = distances.Count;
 				distances.Insert(i, d);
-				mTargets.Insert(i, new Target { transform = t.transform, targetable = t });
+				mTargets.Insert(i, new Target { transform = t.transform });
 			}
 		}
 

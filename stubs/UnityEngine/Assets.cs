@@ -141,8 +141,6 @@ namespace UnityEngine
         volatile bool done;
         string body = "", err;
 
-        public WWW(string url) : this(url, new HttpRequestMessage(HttpMethod.Get, url)) { }
-
         public WWW(string url, WWWForm form)
             : this(url, new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(form.fields) }) { }
 

@@ -23,11 +23,9 @@ namespace UnityEngine
     public static class EngineHost
     {
         public const float FrameTime = 1f / 30f;
-        static string resourcesPath;
         public static string ResourcesPath
         {
-            get { return resourcesPath ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
-            set { resourcesPath = value; }
+            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
         }
 
         /// <summary>The last URL given to Application.OpenURL.</summary>
@@ -67,11 +65,6 @@ namespace UnityEngine
         }
 
         public static void TypeKey(KeyCode key) { keysTyped.Add(key); }
-
-        public static void Run(float seconds)
-        {
-            for (int n = (int)Math.Ceiling(seconds / FrameTime - 1e-3); n > 0; n--) Step();
-        }
 
         /// <summary>One frame, in Unity's order.</summary>
         public static void Step()

@@ -22,8 +22,6 @@ namespace UnityEngine
             get { return EngineHost.timeScale; }
             set { if (value < 0) throw new ArgumentException("Time.timeScale can't be negative"); EngineHost.timeScale = value; }
         }
-        internal static float time { get { return (float)EngineHost.time; } }
-        internal static float realtimeSinceStartup { get { return (float)EngineHost.realtime; } }
     }
 
     public enum KeyCode
@@ -59,7 +57,7 @@ namespace UnityEngine
         internal static void LogException(Exception e) { Console.Error.WriteLine("Exception: " + e); }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -116,11 +114,10 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        float? aspectSet;
         public Color backgroundColor { get; set; }
         /// <summary>Half the view's height in world units.</summary>
         public float orthographicSize { get; set; } = 5;
-        public float aspect { get { return aspectSet ?? (float)Screen.width / Screen.height; } set { aspectSet = value; } }
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         /// <summary>The first enabled camera of an active object.</summary>
         public static Camera main
@@ -191,23 +188,14 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Nothing is drawn here, so particles that play, stop or clear show nothing.</summary>
     public sealed class ParticleSystem : Component
     {
-        internal bool playing, emitting = true;
-        public bool enableEmission { get { return emitting; } set { emitting = value; } }
-        public void Play() { Play(true); }
-        public void Play(bool withChildren) { playing = true; if (withChildren) Children(transform, p => p.playing = true); }
-        public void Stop(bool withChildren) { playing = false; if (withChildren) Children(transform, p => p.playing = false); }
+        public bool enableEmission { get; set; } = true;
+        public void Play() { }
+        public void Play(bool withChildren) { }
+        public void Stop(bool withChildren) { }
         public void Clear() { }
-
-        static void Children(Transform t, Action<ParticleSystem> act)
-        {
-            foreach (Transform c in t)
-            {
-                foreach (var comp in c.gameObject.components) if (comp is ParticleSystem p) act(p);
-                Children(c, act);
-            }
-        }
     }
 
     public class Renderer : Component

@@ -43,7 +43,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return (object)o != null && !o.destroyed; }
 
         public static void Destroy(Object obj) { EngineHost.DestroyLater(obj); }
-        public static void DestroyObject(Object obj) { EngineHost.DestroyLater(obj); }
         public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
@@ -117,7 +116,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) { EngineHost.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { EngineHost.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { EngineHost.SendMessage(this, methodName, null, false, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { EngineHost.SendMessage(this, methodName, value, true, options); }
 

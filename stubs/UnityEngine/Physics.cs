@@ -19,12 +19,11 @@ namespace UnityEngine
     public sealed class BoxCollider : Collider
     {
         public Vector3 size { get; set; } = new Vector3(1, 1, 1);
-        internal Vector3 center;
 
         internal override void Shape(out Vector3 c, out float hx, out float hy, out float r)
         {
             Vector3 s = transform.lossyScale;
-            c = Vector3.Add(transform.position, Vector3.Scale(center, s));
+            c = transform.position;
             hx = Math.Abs(size.x * s.x) / 2; hy = Math.Abs(size.y * s.y) / 2; r = 0;
         }
     }
