@@ -120,12 +120,6 @@ public class CharacterData : MonoBehaviour
 
     public SkeletonAnimation[] pf_Dust;
 
-    /// <summary>
-    /// The rig's Spine animation names, when they differ from the game's ("Idle", "Walk", "Attack", "Attack2",
-    /// "skill", "Death", "Win") in case or suffix.
-    /// </summary>
-    public string[] spineAnimNames;
-
     public UIProgressBar ngui_pgb_HP;
 
     public tk2dUIProgressBar pgb_HP;
@@ -133,8 +127,6 @@ public class CharacterData : MonoBehaviour
     public AudioClip[] clip_Attack;
 
     public AudioClip[] clip_Shot;
-
-    public AudioClip[] clip_Voice;
 
     /// <summary>
     /// Healers: the HealEffectController shown at each heal.
@@ -158,8 +150,6 @@ public class CharacterData : MonoBehaviour
     private string sPoint;
 
     private static readonly string[] SpineNames = { "Idle", "Walk", "Attack", "Attack2", "skill", "Idle", "Death", "Win" };
-
-    private static readonly string[] ClipNames = { "Idle", "Walk", "Attack", "Shot", "Skill", "Idle", "Die", "Win" };
 
     public ANIMSTATE state
     {
@@ -212,9 +202,6 @@ public class CharacterData : MonoBehaviour
 
     public virtual void Start()
     {
-        attackNext = new QueuedPlay("Attack", "Idle", ANIMSTATE.delay);
-        shotNext = new QueuedPlay("Shot", "Idle", ANIMSTATE.delay);
-        skillNext = new QueuedPlay("Skill", "Idle", ANIMSTATE.delay);
         spineAttackNext = new SpineQueuedPlay("Attack", "Idle", ANIMSTATE.delay);
         spineShotNext = new SpineQueuedPlay("Shot", "Idle", ANIMSTATE.delay);
         spineSkillNext = new SpineQueuedPlay("Skill", "Idle", ANIMSTATE.delay);
@@ -230,11 +217,6 @@ public class CharacterData : MonoBehaviour
         else if (SpineBoneAnim != null)
         {
             SpineBoneAnim.state.Start += SpineStart;
-        }
-        else if (boneAnim != null)
-        {
-            boneAnim.RegisterUserTriggerDelegate(FindTarget);
-            boneAnim.RegisterColliderTriggerDelegate(AttackEnemy);
         }
     }
 
@@ -271,10 +253,6 @@ public class CharacterData : MonoBehaviour
         else
         {
             PlayAnim(_state = ANIMSTATE.idle);
-        }
-        if (MonoSingleton<GameInterface>.inst.gameState == GAMESTATE.game)
-        {
-            VoiceOn();
         }
     }
 
@@ -509,20 +487,7 @@ public class CharacterData : MonoBehaviour
         if (SpineBoneAnim != null)
         {
             PlaySpine(FindSpineAnim(SpineNames[(int)next]), next == ANIMSTATE.idle || next == ANIMSTATE.walk || next == ANIMSTATE.win);
-            return;
         }
-        if (boneAnim == null)
-        {
-            return;
-        }
-        QueuedPlay queued = next == ANIMSTATE.attack ? attackNext : (next == ANIMSTATE.shot ? shotNext : (next == ANIMSTATE.skill ? skillNext : null));
-        if (queued == null)
-        {
-            boneAnim.Play(ClipNames[(int)next]);
-            return;
-        }
-        boneAnim.Play(queued.currentClipName);
-        StartCoroutine(WaitForQueued(queued));
     }
 
     private void PlaySpine(string name, bool loop)
@@ -566,64 +531,34 @@ public class CharacterData : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Player's SmoothMoves follow-up of a queued play; the base has none.
+    /// </summary>
     public virtual IEnumerator WaitForQueued(QueuedPlay next)
     {
-        ANIMSTATE playing = _state;
-        yield return new WaitForSeconds(boneAnim[next.currentClipName].length);
-        if (_state == playing)
-        {
-            boneAnim.Play(next.nextClipName);
-            state = next.nextState;
-        }
+        yield break;
     }
 
     /// <summary>
-    /// This rig's Spine animation for a game name: the same name in any case, else the first that starts with
-    /// it, else the name itself.
+    /// This rig's Spine animation for a game name: the rigs use the game's names, so the name itself.
     /// </summary>
     public string FindSpineAnim(string name)
     {
-        if (spineAnimNames == null)
-        {
-            return name;
-        }
-        for (int i = 0; i < spineAnimNames.Length; i++)
-        {
-            if (spineAnimNames[i].ToLower() == name.ToLower())
-            {
-                return spineAnimNames[i];
-            }
-        }
-        for (int i = 0; i < spineAnimNames.Length; i++)
-        {
-            if (spineAnimNames[i].ToLower().StartsWith(name.ToLower()))
-            {
-                return spineAnimNames[i];
-            }
-        }
         return name;
     }
 
     /// <summary>
-    /// SmoothMoves user trigger: "Shot" lands the shot.
+    /// Player's SmoothMoves user trigger; units and enemies strike through SpineStart instead.
     /// </summary>
     public virtual void FindTarget(UserTriggerEvent userTriggerEvent)
     {
-        if (userTriggerEvent.tag == "Shot")
-        {
-            SpineFindTarget(AttackType.Shot);
-        }
     }
 
     /// <summary>
-    /// SmoothMoves weapon collider: touching the target lands the melee blow.
+    /// Player's SmoothMoves weapon collider; units and enemies strike through SpineStart instead.
     /// </summary>
     public virtual void AttackEnemy(ColliderTriggerEvent ColliderEvent)
     {
-        if (ColliderEvent.tag == "Attack" && ColliderEvent.triggerType == ColliderTriggerEvent.TRIGGER_TYPE.ENTER && ColliderEvent.otherCollider.transform == tAttackTarget)
-        {
-            SpineFindTarget(AttackType.Attack);
-        }
     }
 
     /// <summary>
@@ -670,14 +605,10 @@ public class CharacterData : MonoBehaviour
     }
 
     /// <summary>
-    /// A shout when a unit comes out or a skill starts.
+    /// Player's shout when its skill starts; units and enemies have none.
     /// </summary>
     public virtual void VoiceOn()
     {
-        if (clip_Voice != null && clip_Voice.Length > 0)
-        {
-            SoundPlayManager.playClip(source_Effect, clip_Voice[Random.Range(0, clip_Voice.Length)]);
-        }
     }
 
     /// <summary>
@@ -693,21 +624,6 @@ public class CharacterData : MonoBehaviour
             {
                 return;
             }
-        }
-        else if (boneAnim != null)
-        {
-            if (boneAnim.isPlaying)
-            {
-                return;
-            }
-            boneAnim.updateColors = true;
-            fDisAppearTime += Time.deltaTime * 0.1f;
-            boneAnim.mMeshColor = Color.Lerp(boneAnim.mMeshColor, outColor, fDisAppearTime);
-            if (boneAnim.mMeshColor.a > 0.01f)
-            {
-                return;
-            }
-            boneAnim.updateColors = false;
         }
         gameObject.SetActive(false);
     }
@@ -725,11 +641,6 @@ public class CharacterData : MonoBehaviour
             {
                 rigs[i].skeleton.SetColor(Color.white);
             }
-        }
-        if (boneAnim != null)
-        {
-            boneAnim.mMeshColor = Color.white;
-            boneAnim.updateColors = true;
         }
     }
 }

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Keeps the notices of the last login answer and shows them in the world map's notice popup.
+/// Shows the notices of a login answer in the world map's notice popup.
 /// </summary>
 public class NoticeManager
 {
@@ -18,19 +18,12 @@ public class NoticeManager
         }
     }
 
-    public List<string> notices = new List<string>();
-
-    /// <summary>
-    /// Every notice, one paragraph each.
-    /// </summary>
-    public string text = string.Empty;
-
     /// <summary>
     /// Reads the "notice" list of a server answer.
     /// </summary>
     public void Parse(Hashtable json)
     {
-        notices.Clear();
+        List<string> notices = new List<string>();
         IList list = json["notice"] as IList;
         if (list != null)
         {
@@ -38,7 +31,8 @@ public class NoticeManager
                 if (n != null)
                     notices.Add(n.ToString());
         }
-        text = string.Join("\n\n", notices.ToArray());
+        // Every notice, one paragraph each.
+        string text = string.Join("\n\n", notices.ToArray());
 
         // The world map's notice popup shows them in its label.
         Cross_WorldMapManager world = MonoSingleton<Cross_WorldMapManager>.inst_noneCreate;
