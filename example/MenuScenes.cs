@@ -310,12 +310,12 @@ static class MenuScenes
         info.anim_InfoSkill = Animator("Info", skills, SkillIndex);
         info.txt_Info = Text("Info/Text", skills);
         info.txt_Price = Text("Price", skills);
-        info.txt_Unlock = Text("Unlock", skills);
         info.anim_Skill = new[] { Animator("Slot/0", skills, SkillIndex), Animator("Slot/1", skills, SkillIndex) };
         info.btn_Cancle = new[] { Item("Cancel/0", skills), Item("Cancel/1", skills) };
         info.btn_Buy = Item("Buy", skills);
         info.btn_Upgrade = Item("Upgrade", skills);
         info.go_Button = new[] { info.btn_Buy.gameObject, info.btn_Upgrade.gameObject, Obj("Max", skills), Obj("Locked", skills) };
+        info.txt_Unlock = Text("Locked/Unlock", skills);
         // Waves to clear before each skill opens, as the win screen announces them.
         info.iUnLockLevel = new[] { 0, 4, 9, 17, 27, 36, 41, 47, 54 };
         info.go_SkillStats = new GameObject[0];
@@ -336,7 +336,7 @@ static class MenuScenes
             s.gameObject.AddComponent<UISprite>().color = Color.gray;
             SkillStats st = stats[i] = s.gameObject.AddComponent<SkillStats>();
             // The skill table's rows are keyed by the encrypted skill names. A skill not bought
-            // shows its Locked group; its lock button (named by its index) opens the panel.
+            // shows its lock button (named by its index), which opens the panel.
             st.type = skillNames[i].Encryption();
             st.strInfo = skillInfo[i];
             st.Label_Level = Label("Level", s);
@@ -346,7 +346,7 @@ static class MenuScenes
             GameObject buy = Button("Buy", s).gameObject, upgrade = Button("Upgrade", s).gameObject;
             Label("Label_Gold", buy.transform);
             Label("Label_Gold", upgrade.transform);
-            st.ButtonType = new[] { Obj("Locked", s), buy, upgrade, Obj("Max", s) };
+            st.ButtonType = new[] { info.btn_Lock[i].gameObject, buy, upgrade, Obj("Max", s) };
         }
         Off(skills.gameObject);
 

@@ -658,14 +658,16 @@ public class WinEffect : MonoBehaviour
             MonoSingleton<GoogleService>.inst.Achievement_Complete((int)GoogleService.AchievementKind.ACHIVE013_QUADRACHAPTER);
         }
 
-        // The final stage shows the story object and returns early. It skips the package offer,
-        // the ResultPopup reveal, ClearCurrentStage and the StageClear flag.
+        // The final stage records the stage, so the reward box reads the last row, then shows the
+        // story object and returns early. It skips the package offer, the ResultPopup reveal and
+        // the StageClear flag.
         if (nGetStage == 99)
         {
             ResultPopup.SetActive(false);
+            MonoSingleton<GameDataManager>.inst.ClearCurrentStage();
 
             MonoSingleton<GameInterface>.inst.go_Story.SetActive(true);
-            // The story's tap now records the last stage and plays the ending.
+            // The story's tap plays the ending. EndingOff leaves the recorded stage at its cap.
             MonoSingleton<GameInterface>.inst.go_Story.GetComponent<UIEventListener>().onClick = OnEnding;
             MonoSingleton<GoogleService>.inst.Achievement_Complete((int)GoogleService.AchievementKind.ACHIVE024_ALLCHAPTERCLEAR);
 

@@ -14,6 +14,9 @@ public class BattleRuleTests : BattleTest
         string o = Play("click UI/Top/Auto");
         for (int t = 0; t < 200 && !o.Contains("Story"); t += 2) o = Play("key Alpha1", "key Alpha2", "key Alpha3", "wait 2", "show UI");
         Assert.DoesNotContain("Lose", o);
+        int items = Cross_ItemManager.CheckItem(Cross_ItemManager.ItemType.SKILL_1);
+        Assert.Matches("Item4\\s+Label \"3\"", Play("click UI/Win/Reward/Get", "wait 1.2", "show UI/Win/Reward"));
+        Assert.Equal(items + 3, Cross_ItemManager.CheckItem(Cross_ItemManager.ItemType.SKILL_1));
         Assert.Contains("scene ENDING", Play("click UI/Story", "wait 5"));
         Assert.Equal("100", PlayerPrefs.GetString("stage".Encryption(), "").Descryption());
         int hearts = HeartData.HeartNum();

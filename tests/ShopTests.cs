@@ -53,9 +53,11 @@ public class ShopTests : GameTest
         Assert.Matches("CurrentLevel \"Lv 1\"[\\s\\S]*Price \"0\"[\\s\\S]*Title \"Buy\"", o);
         o = Play("click SkillPopup/Pop/Upgrade", "show Skills/List/1", "click Skills/Upgrade", "show SkillPopup");
         Assert.Matches("Level \"Lv.1\"[\\s\\S]*Upgrade\\s+Label_Gold \"300\"", o);
+        Assert.DoesNotContain("\n  1\n", o);
+        Assert.Contains("not found: Skills/List/1/1", Play("click Skills/List/1/1"));
         Assert.Matches("CurrentLevel \"Lv 1\"\\s+CurrentDamage \"8\"\\s+CurrentCoolTime \"15\"\\s+NextLevel \"Lv 2\"\\s+NextDamage \"9\"\\s+NextCoolTime \"14.7\"\\s+Price \"300\"[\\s\\S]*Title \"Upgrade\"", o);
         o = Play("click SkillPopup/Pop/Upgrade", "show Skills", "show TopUI/Coin");
-        Assert.Matches("Price \"340\"[\\s\\S]*Slot\\s+0\\s+1\\n[\\s\\S]*Level \"Lv.2\"\\s+Atk \"9\"\\s+Cooldown \"14.7\"\\s+1\\s+Upgrade\\s+Label_Gold \"340\"", o);
+        Assert.Matches("Price \"340\"[\\s\\S]*Slot\\s+0\\s+1\\n[\\s\\S]*Level \"Lv.2\"\\s+Atk \"9\"\\s+Cooldown \"14.7\"\\s+Upgrade\\s+Label_Gold \"340\"", o);
         Assert.Contains("Coin \"300\"", o);
         Assert.Equal("1", CharacterItem.GetSkillRight().Descryption());
         ServerUserData("equipright", "1".Encryption());
@@ -70,6 +72,7 @@ public class ShopTests : GameTest
         Assert.DoesNotContain("Buy", o);
         string stored = "-1".Encryption();
         Assert.Contains(System.Text.Json.JsonSerializer.Serialize(stored), ServerUserData("equipright", stored));
+        Assert.DoesNotContain("Need Clear", Play("click Skills/List/1", "show Skills"));
     }
 
     [Fact]
