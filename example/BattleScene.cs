@@ -179,7 +179,6 @@ static class BattleScene
         {
             dust[i] = Add<SkeletonAnimation>("Dust" + i, p);
             dust[i].transform.localPosition = new Vector3(-2, 0, 0);
-            dust[i].animationLengths["animation"] = 0.1f;   // shorter than the 0.2 s between puffs
             dust[i].gameObject.AddComponent<AudioSource>().clip = new AudioClip { name = "dust" };
         }
         GameObject shotEffect = Obj("ShotEffect", p, 8, 10);

@@ -259,9 +259,12 @@ public class AdmobManager : MonoSingleton<AdmobManager> {
 
     public void Banner_Destoy()
     {
-        // bannerView is not set to null, so a later RequestBanner calls Destroy on it again.
+        // Cleared, so a later RequestBanner does not destroy it again.
         if(bannerView != null)
+        {
             bannerView.Destroy();
+            bannerView = null;
+        }
     }
 
 	private void RequestRewardBasedVideo()

@@ -50,7 +50,7 @@ public class BloodEffect : MonoBehaviour {
         {
             btn_ADVIEW.gameObject.SetActive(false);
         }
-        else
+        else if (Application.internetReachability != NetworkReachability.NotReachable)
         {
             btn_ADVIEW.gameObject.SetActive(true);
         }

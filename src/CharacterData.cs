@@ -304,7 +304,7 @@ public class CharacterData : MonoBehaviour
                 return;
             }
             PlayerCheck check = MonoSingleton<PlayerCheck>.inst;
-            if (!isEnemy && check.listUnits.Count > 0 && tMyTrans.position.x >= check.GetFirstUnit().position.x - fAttackRange)
+            if (!isEnemy && check.GetFirstUnit() != null && tMyTrans.position.x >= check.GetFirstUnit().position.x - fAttackRange)
             {
                 Stand();
                 return;
@@ -596,11 +596,11 @@ public class CharacterData : MonoBehaviour
         }
         if (isShot)
         {
-            fArrowdelayTime = float.Parse(mData.dataShotdelayTime.Descryption());
+            fArrowdelayTime = float.Parse(mData.dataShotdelayTime.Descryption(), System.Globalization.CultureInfo.InvariantCulture);
         }
         else
         {
-            fAttackdelayTime = float.Parse(mData.dataAttackdelayTime.Descryption());
+            fAttackdelayTime = float.Parse(mData.dataAttackdelayTime.Descryption(), System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 

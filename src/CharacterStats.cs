@@ -51,9 +51,9 @@ public static class CharacterStats
     /// </summary>
     public static void LoadData(System.Action OnComplete = null)
     {
-        // The flag is set before reading, so a second call returns at once even if the first one
-        // threw.
-        if (isLoad) { return; }
+        // The flag is set before reading, so a second call only runs OnComplete, even if the first
+        // one threw.
+        if (isLoad) { if (OnComplete != null) OnComplete(); return; }
         isLoad = true;
 
         fileURL = Application.persistentDataPath + "/";

@@ -30,8 +30,8 @@ public class Cross_BackTriggerIn : MonoSingleton<Cross_BackTriggerIn> {
 	// Hit Object Time Flow!
 	void Update()
 	{
-		// Scaled by timeScale, so the cooldown stops while the game is paused.
-		fTime += Time.deltaTime * Time.timeScale;
+		// deltaTime is already scaled by timeScale, so the cooldown stops while the game is paused.
+		fTime += Time.deltaTime;
 	}
 
 	/// <summary>

@@ -81,7 +81,7 @@ public class EnemyStats : MonoBehaviour
     /// </summary>
 	public static void LoadData(System.Action OnComplete = null)
 	{
-		if (isLoad) { return; } 
+		if (isLoad) { if (OnComplete != null) OnComplete(); return; } 
 		isLoad = true;
 
 		fileURL = Application.persistentDataPath + "/";

@@ -1269,8 +1269,7 @@ public class GameDataManager : MonoSingleton<GameDataManager>
         {
             nSkillLevel[i] = int.Parse(SkillDataStats.GetSkillLevel(sSkillType[i]).Descryption()) + 1;
         }
-        // Starts at 1, so unit 0 is left out of the level read. Its slot stays 0 and adds nothing.
-        for (int i = 1; i < sUnitType.Length; i++)
+        for (int i = 0; i < sUnitType.Length; i++)
         {
             nUnitLevel[i] = int.Parse(CharacterStats.GetLevel(sUnitType[i]).Descryption()) + 1;
         }

@@ -595,7 +595,7 @@ public class Player : CharacterData
 			{
 				// Auto play first walks right until an enemy within 30 units to the right is
 				// found, then alternates: after each gun shot it backs off more than 5 units from
-				// the shot position, then stands still.
+				// the shot position, then stops once and stands still.
 				if (!bFirstAttack)
 				{
 					WalkingRight(null, isPress: true);
@@ -620,7 +620,7 @@ public class Player : CharacterData
 						bBackStep = false;
 					}
 				}
-				else if (!bBackStep)
+				else if (!bBackStep && isWalkL)
 				{
 					WalkingLeft(null, isPress: false);
 					WalkEnd(null);
@@ -835,7 +835,7 @@ public class Player : CharacterData
 				go_ShotEffect.SetActive(value: false);
 				go_ShotEffect.SetActive(value: true);
 				tAttackTarget.transform.SendMessage("Hit", int.Parse(mData.dataArrowDamage.Descryption()), SendMessageOptions.DontRequireReceiver);
-				fArrowdelayTime = float.Parse(mData.dataShotdelayTime.Descryption());
+				fArrowdelayTime = float.Parse(mData.dataShotdelayTime.Descryption(), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else
 			{
@@ -882,7 +882,7 @@ public class Player : CharacterData
 			{
 				ColliderEvent.otherCollider.SendMessage("Hit", int.Parse(mData.dataAttackDamage.Descryption()), SendMessageOptions.DontRequireReceiver);
 				ColliderEvent.otherCollider.SendMessage("KnockBack", SendMessageOptions.DontRequireReceiver);
-				fAttackdelayTime = float.Parse(mData.dataAttackdelayTime.Descryption());
+				fAttackdelayTime = float.Parse(mData.dataAttackdelayTime.Descryption(), System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 	}
@@ -1010,7 +1010,7 @@ public class Player : CharacterData
 		{
 			tAttackTarget.transform.SendMessage("Hit", int.Parse(mData.dataArrowDamage.Descryption()), SendMessageOptions.DontRequireReceiver);
 			tAttackTarget.transform.SendMessage("KnockBack", SendMessageOptions.DontRequireReceiver);
-			fArrowdelayTime = float.Parse(mData.dataShotdelayTime.Descryption());
+			fArrowdelayTime = float.Parse(mData.dataShotdelayTime.Descryption(), System.Globalization.CultureInfo.InvariantCulture);
 			// Tutorial state 7 pauses time after the first shot lands.
 			if (MonoSingleton<GameDataManager>.inst.Tutorial_State == 7)
 			{
@@ -1037,13 +1037,13 @@ public class Player : CharacterData
 	{
 		tAttackTarget.transform.SendMessage("Hit", int.Parse(mData.dataAttackDamage.Descryption()), SendMessageOptions.DontRequireReceiver);
 		tAttackTarget.transform.SendMessage("KnockBack", SendMessageOptions.DontRequireReceiver);
-		fAttackdelayTime = float.Parse(mData.dataAttackdelayTime.Descryption());
+		fAttackdelayTime = float.Parse(mData.dataAttackdelayTime.Descryption(), System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	private IEnumerator MoveDustShow()
 	{
 		// Each inactive puff is activated once, 0.2 seconds apart; the loop runs until WalkEnd or
-		// death stops the coroutine. If every puff is active, the loop spins without yielding.
+		// death stops the coroutine. While every puff is active, it waits a frame and looks again.
 		while (true)
 		{
 			SkeletonAnimation[] array = pf_Dust;
@@ -1061,6 +1061,7 @@ public class Player : CharacterData
 					yield return new WaitForSeconds(0.2f);
 				}
 			}
+			yield return null;
 		}
 	}
 

@@ -25,7 +25,7 @@ public class PlayerCheck : MonoSingleton<PlayerCheck>
 
     /// <summary>
     /// Returns the unit with the largest x. Only units right of x = -100 count; if the list is
-    /// empty or all units are at -100 or less, index stays -1 and the list access throws.
+    /// empty or all units are at -100 or less, there is no unit and it returns null.
     /// </summary>
     public Transform GetFirstUnit()
     {
@@ -40,7 +40,7 @@ public class PlayerCheck : MonoSingleton<PlayerCheck>
             }
         }
 
-        return this.listUnits[index];
+        return index < 0 ? null : this.listUnits[index];
     }
 
     private void OnDisable()

@@ -49,8 +49,8 @@ public class PlayerGateManager : MonoBehaviour
             MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption() == "5")
         {
             // A backup of 0 means none is saved yet. If the saved tutorial state itself was 0,
-            // later hits save again.
-            if (MonoSingleton<GameDataManager>.inst.Tutorial_State_Backup == 0)
+            // later hits save again, but not during the gate-hit steps 50 to 54.
+            if (MonoSingleton<GameDataManager>.inst.Tutorial_State_Backup == 0 && MonoSingleton<GameDataManager>.inst.Tutorial_State < 50)
             {
                 MonoSingleton<GameDataManager>.inst.Tutorial_State_Backup = MonoSingleton<GameDataManager>.inst.Tutorial_State;
                 MonoSingleton<GameDataManager>.inst.Tutorial_State = 50;

@@ -5,12 +5,16 @@ public class ResetPopup : MonoBehaviour {
     public tk2dUIItem btn_YES;
     public tk2dUIItem btn_NO;
 	/// <summary>
-	/// Handlers are added every time the popup is enabled and never removed, so reopening it adds
-	/// them again.
+	/// Handlers are added every time the popup is enabled and removed when it closes.
 	/// </summary>
 	void OnEnable () {
         btn_YES.OnClick += ResetData;
         btn_NO.OnClick += ClosePopup;
+	}
+
+	void OnDisable () {
+        btn_YES.OnClick -= ResetData;
+        btn_NO.OnClick -= ClosePopup;
 	}
 
     void ResetData()

@@ -72,9 +72,9 @@ public static class RespawnData
 
     public static void LoadData(System.Action OnComplete = null)
     {
-        // Set before loading; calling again only appends nothing, while dataWaves would otherwise
+        // Set before loading; calling again only runs OnComplete, while dataWaves would otherwise
         // grow on every call.
-        if (isLoad) { return; }
+        if (isLoad) { if (OnComplete != null) OnComplete(); return; }
         isLoad = true;
 
         fileURL = Application.persistentDataPath + "/";
@@ -199,7 +199,7 @@ public static class RespawnData
 
             eData.go_Enemy = Resources.Load("Prefabs/Char/Enemy/" + TextMeshExtension.Descryption(dataWaves[stage].listEnemy[i].EnemyName)) as GameObject;
             
-            eData.respawnTime = float.Parse(TextMeshExtension.Descryption(dataWaves[stage].listEnemy[i].RespawnTime));
+            eData.respawnTime = float.Parse(TextMeshExtension.Descryption(dataWaves[stage].listEnemy[i].RespawnTime), System.Globalization.CultureInfo.InvariantCulture);
             enemy.Add(eData);
 
         }

@@ -7,7 +7,8 @@ using Lion;
 
 
 /// <summary>
-/// Per-wave rewards: each row is the wave number, the encrypted item, then the count.
+/// Per-wave rewards: each row is the wave number, the encrypted item, then the count. A file of
+/// fewer waves leaves the rows after them null, and the loops over the rows stop there.
 /// </summary>
 public static class RewardStats
 {
@@ -36,7 +37,7 @@ public static class RewardStats
     /// </summary>
 	public static void LoadData(System.Action OnComplete = null)
 	{
-		if (isLoad) { return; } 
+		if (isLoad) { if (OnComplete != null) OnComplete(); return; } 
 		isLoad = true;
 
 		fileURL = Application.persistentDataPath + "/";
@@ -96,7 +97,7 @@ public static class RewardStats
         fileURL = Application.dataPath + "/";
 
         Dictionary<string, string[]> saveObject = new Dictionary<string, string[]>();
-        for (int i = 0; i < Reward.Length; i++)
+        for (int i = 0; i < Reward.Length && Reward[i] != null; i++)
         {
             saveObject.Add(Reward[i][0], Reward[i]);
         }
@@ -117,7 +118,7 @@ public static class RewardStats
     /// <returns>True or false</returns>
     public static bool isPossibleReward(int wave)
     {
-        for (int i = 0; i < MaxWave; i++)
+        for (int i = 0; i < MaxWave && Reward[i] != null; i++)
         {
             if (wave.ToString() == Reward[i][0])
             {
@@ -137,7 +138,7 @@ public static class RewardStats
     public static RwData GetRewardData(int wave)
     {
         RwData rData = new RwData();
-        for (int i = 0; i < Reward.Length; i++)
+        for (int i = 0; i < Reward.Length && Reward[i] != null; i++)
         {
             if (wave.ToString() == Reward[i][0])
             {

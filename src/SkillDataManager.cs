@@ -22,5 +22,6 @@ public class SkillDataManager : ScriptableObject {
 		if ( _initialized ) return;
 		// Falls back to 100 when no "skillversion" key has been stored.
 		Version = PlayerPrefs.GetInt( "skillversion" , 100 );
+		_initialized = true;
 	}
 }

@@ -42,7 +42,10 @@ public static class SkillDataStats
     public static void LoadData(System.Action OnComplete = null)
     {
         if (isLoad)
+        {
+            if (OnComplete != null) OnComplete();
             return;
+        }
         isLoad = true;
         fileURL = Application.persistentDataPath + "/";
 

@@ -29,12 +29,14 @@ public class SkillManager : MonoSingleton<SkillManager>
         }
 
         // left and right at -1 mean the slot is read from the saved equipment. Another value picks
-        // skills[index] directly. A stored "-1" leaves that slot empty, which moves the right
-        // skill into index 0.
+        // skills[index] directly. A stored "-1" leaves that slot empty (null on the left), so the
+        // right skill stays at index 1.
         if (left == -1)
         {   
             if(CharacterItem.GetSkillLeft() != "-1".Encryption())
                 selectedSkills.Add(skills[int.Parse(CharacterItem.GetSkillLeft().Descryption())]);
+            else
+                selectedSkills.Add(null);
         }
         else
         {
@@ -64,7 +66,7 @@ public class SkillManager : MonoSingleton<SkillManager>
         gaugeData aData = new gaugeData();
         Debug.Log("item. name ? : "+ item.name);
         aData.pgb = item.GetComponent<UIProgressBar>();
-        aData.time = float.Parse(selectedSkills[0].mData.cooldown.Descryption());
+        aData.time = float.Parse(selectedSkills[0].mData.cooldown.Descryption(), System.Globalization.CultureInfo.InvariantCulture);
 
         // A full gauge of exactly 1 fires the equipped skill. The gauge resets only if SkillOn
         // returns true.
@@ -99,8 +101,11 @@ public class SkillManager : MonoSingleton<SkillManager>
 
                 Cross_ItemManager.UseItem((Cross_ItemManager.ItemType)int.Parse(CharacterItem.GetSkillLeft().Descryption()));
 
+                // The fill that is already running (its cooldown look is on) starts again from 0;
+                // a second one beside it would fill the gauge twice as fast.
                 aData.pgb.value = 0f;
-                base.StartCoroutine("GaugeFillStart", aData);
+                if (!aData.pgb.transform.Find("skill").GetComponent<Cross_DirectItemCheck>().isCoolDown)
+                    base.StartCoroutine("GaugeFillStart", aData);
             }
         }
 
@@ -118,7 +123,7 @@ public class SkillManager : MonoSingleton<SkillManager>
     {
         gaugeData aData = new gaugeData();
         aData.pgb = item.GetComponent<UIProgressBar>();
-        aData.time = float.Parse(selectedSkills[1].mData.cooldown.Descryption());
+        aData.time = float.Parse(selectedSkills[1].mData.cooldown.Descryption(), System.Globalization.CultureInfo.InvariantCulture);
 
         if (aData.pgb.value == 1f)
         {
@@ -150,7 +155,8 @@ public class SkillManager : MonoSingleton<SkillManager>
                     (Cross_ItemManager.ItemType) int.Parse(CharacterItem.GetSkillRight().Descryption()));
 
                 aData.pgb.value = 0f;
-                base.StartCoroutine("GaugeFillStart", aData);
+                if (!aData.pgb.transform.Find("skill").GetComponent<Cross_DirectItemCheck>().isCoolDown)
+                    base.StartCoroutine("GaugeFillStart", aData);
             }
         }
     }

@@ -120,7 +120,7 @@ public class SkillStats : MonoBehaviour
             if (Label_Hitcount != null)
             {
                 // The hit count shown is twice duringtime. For example, 1.5 shows 3.
-                Label_Hitcount.text = (float.Parse(TextMeshExtension.Descryption(currentData.duringtime)) * 2).ToString();
+                Label_Hitcount.text = (float.Parse(TextMeshExtension.Descryption(currentData.duringtime), System.Globalization.CultureInfo.InvariantCulture) * 2).ToString();
             }
             if (Label_Cooldown != null)
             {

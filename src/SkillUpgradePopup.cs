@@ -98,13 +98,13 @@ public class SkillUpgradePopup : MonoBehaviour {
             // count.
             if (currentData.id == TextMeshExtension.Encryption("immortal"))
             {
-                TextMeshExtension.SetText(txt_CurrentHitCount, float.Parse(TextMeshExtension.Descryption(currentData.duringtime)).ToString());
-                TextMeshExtension.SetText(txt_NextHitCount, float.Parse(TextMeshExtension.Descryption(nextData.duringtime)).ToString());
+                TextMeshExtension.SetText(txt_CurrentHitCount, float.Parse(TextMeshExtension.Descryption(currentData.duringtime), System.Globalization.CultureInfo.InvariantCulture).ToString());
+                TextMeshExtension.SetText(txt_NextHitCount, float.Parse(TextMeshExtension.Descryption(nextData.duringtime), System.Globalization.CultureInfo.InvariantCulture).ToString());
             }
             else
             {
-                TextMeshExtension.SetText(txt_CurrentHitCount, (float.Parse(TextMeshExtension.Descryption(currentData.duringtime)) * 2).ToString());
-                TextMeshExtension.SetText(txt_NextHitCount, (float.Parse(TextMeshExtension.Descryption(nextData.duringtime)) * 2).ToString());
+                TextMeshExtension.SetText(txt_CurrentHitCount, (float.Parse(TextMeshExtension.Descryption(currentData.duringtime), System.Globalization.CultureInfo.InvariantCulture) * 2).ToString());
+                TextMeshExtension.SetText(txt_NextHitCount, (float.Parse(TextMeshExtension.Descryption(nextData.duringtime), System.Globalization.CultureInfo.InvariantCulture) * 2).ToString());
             }
         }
         if (txt_CurrentCoolTime.gameObject.activeSelf)

@@ -34,7 +34,7 @@ public class Skill_Bats : SkillData
         base.SkillOn();
         // duringtime minus 1, then plus 1 again at the start, so the coroutine runs for the full
         // duringtime.
-        float _time = float.Parse(mData.duringtime.Descryption()) - 1f;
+        float _time = float.Parse(mData.duringtime.Descryption(), System.Globalization.CultureInfo.InvariantCulture) - 1f;
         vOnPosition = player.tMyTrans.position;
         // The bats are placed 10 left, 5 up and 10 closer in Z than the player.
         vOnPosition.x -= 10f;

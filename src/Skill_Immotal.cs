@@ -27,7 +27,7 @@ public class Skill_Immotal : SkillData
         }
         base.SkillOn();
         player.state = CharacterData.ANIMSTATE.skill;
-        Immortal(float.Parse(mData.duringtime.Descryption()), true);
+        Immortal(float.Parse(mData.duringtime.Descryption(), System.Globalization.CultureInfo.InvariantCulture), true);
         return true;
     }
 

@@ -123,6 +123,7 @@ public class ThemeColorChange : MonoBehaviour {
 			if(WaveDie%3==1)
 			{
 				MainBG.color = Theme01_bg_1;
+				MainBG.applyGradient = false;
 				for(int i=0; i<ObjectA.Length; i++)
 				{
 					ObjectA[i].color = Theme01_ObjectA_1;
@@ -145,8 +146,7 @@ public class ThemeColorChange : MonoBehaviour {
 				// The background is a vertical gradient here: color is the bottom and gradientTop
 				// the top.
 				MainBG.color = Theme01_bg_2_g1;
-				// applyGradient is switched on but never off, so it stays on when a later enable
-				// picks another variant.
+				// The first variant switches applyGradient off again.
 				MainBG.applyGradient = true;
 				MainBG.gradientTop = Theme01_bg_2_g2;
 				

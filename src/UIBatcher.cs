@@ -115,10 +115,10 @@ public class UIBatcher : MonoBehaviour
             }
             else
             {
-                // For a sphere the size becomes the scale factor itself, not the radius times it.
+                // For a sphere the size is the scaled diameter.
                 GetComponent<SphereCollider>().radius *= scaleSize;
-                mySize_x = scaleSize;
-                mySize_y = scaleSize;
+                mySize_x = GetComponent<SphereCollider>().radius * 2.0f;
+                mySize_y = GetComponent<SphereCollider>().radius * 2.0f;
             }
         }
         else if (isBackScale)
@@ -137,8 +137,8 @@ public class UIBatcher : MonoBehaviour
             else
             {
                 GetComponent<SphereCollider>().radius *= scaleSize;
-                mySize_x = scaleSize;
-                mySize_y = scaleSize;
+                mySize_x = GetComponent<SphereCollider>().radius * 2.0f;
+                mySize_y = GetComponent<SphereCollider>().radius * 2.0f;
             }
 
         }

@@ -44,7 +44,10 @@ public class WeaponData : MonoBehaviour
     public static void LoadData(System.Action OnComplete = null)
     {
         if (isLoad)
+        {
+            if (OnComplete != null) OnComplete();
             return;
+        }
         isLoad = true;
         fileURL = Application.persistentDataPath + "/";
 

@@ -26,5 +26,6 @@ public class WeaponManager : ScriptableObject{
 		if ( _initialized ) return;
 		// Falls back to 100 when the key has never been written.
 		Version = PlayerPrefs.GetInt( "weaponversion" , 100 );
+		_initialized = true;
 	}
 }

@@ -59,7 +59,7 @@ public class WinEffect : MonoBehaviour
     private bool bPackagePopup;
     /// <summary>
     /// Set on the first reward claim, so a button tap and a back-key press can't both start
-    /// RewardEvent and pay the box twice.
+    /// RewardEvent and pay the box twice; OnEnable clears it for the next box.
     /// </summary>
     private bool isReward;
 
@@ -209,6 +209,7 @@ public class WinEffect : MonoBehaviour
 
         // Reset before any popup branch adds to it.
         nNewPopup = 0;
+        isReward = false;
 
         int nGetStage = int.Parse(TextMeshExtension.Descryption(MonoSingleton<GameDataManager>.inst.GetCurrentStage()));
         // The value is reported 1-based. Clearing index 0 reports stage 1.

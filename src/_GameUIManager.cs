@@ -129,6 +129,8 @@ public class _GameUIManager : MonoSingleton<_GameUIManager> {
         }
         yield return new WaitForSeconds(10.0f);
         Label_SpeedInfo.text = string.Format(Localization.Get("SPEED", true));
+        // An earlier fade may have left the sprite transparent.
+        SpeedInfoPopup.GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
         SpeedInfoPopup.SetActive(true);
         // Restarting the hide routine by name keeps only one fade running.
         StopCoroutine("SpeedInfoHide");

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -63,8 +64,42 @@ public class BattleRuleTests : BattleTest
     }
 
     [Fact]
-    public void TheSlotsClaymoreGoesOffAgainAfterItsCooldown()
+    public void AutoPlayBesideAnEnemySwingsOnceACooldown()
     {
+        Fight(6);
+        Play("wait 4", "press UI/Bottom/Right");
+        Transform hero = GameObject.Find("Game/Hero/Player").transform;
+        CharacterData enemy = null;
+        for (int i = 0; i < 200 && (enemy == null || enemy.transform.position.x - hero.position.x > 10); i++)
+        {
+            Play("wait 0.05");
+            enemy = GameObject.Find("Game/Enemies/Skeleton_01(Clone)")?.GetComponent<CharacterData>();
+        }
+        int hp = int.Parse(enemy.iHP), swing = int.Parse(hero.GetComponent<Player>().mData.dataAttackDamage.Descryption());
+        // Auto play stops the walk beside the enemy and stands: one swing lands half a second later.
+        Play("click UI/Top/Auto", "release UI/Bottom/Right", "wait 0.6");
+        Assert.Equal(hp - swing, int.Parse(enemy.iHP));
+    }
+
+    [Fact]
+    public void WaveTimesReadTheSameOnADeviceWithADecimalComma()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            // Wave 55 sends its fourth enemy, a zombie, 16.5 seconds in.
+            Fight(54);
+            Play("wait 17");
+            Assert.Contains("Skeleton_Zombie", PlayUntil("Game/Enemies", "Skeleton_Zombie", 6));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
+    public void TheRightSlotsClaymoreGoesOffAgainAfterItsCooldownWithTheLeftSlotEmpty()
+    {
+        PlayerPrefs.SetString("equipleft".Encryption(), "-1".Encryption());
         PlayerPrefs.SetString("equipright".Encryption(), "5".Encryption());
         Fight(15);
         Play("wait 4");

@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -74,7 +76,10 @@ public class BattleTests : BattleTest
     public void HeroWalksByButtonAndKeysShootsFarAndCutsNear()
     {
         Fight(6);
-        Assert.Contains("Body anim=Walk", Play("wait 4", "press UI/Bottom/Right", "wait 1", "show Game/Hero/Player/Body"));
+        // The dust puffs outlast the 0.2 s between them, so all three play at once while the hero walks on.
+        string o = null;
+        Assert.True(Task.Run(() => o = Play("wait 4", "press UI/Bottom/Right", "wait 1", "show Game/Hero/Player/Body")).Wait(60000));
+        Assert.Contains("Body anim=Walk", o);
         Transform hero = GameObject.Find("Game/Hero/Player").transform;
         Assert.Contains("Body anim=Idle", Play("release UI/Bottom/Right", "show Game/Hero/Player/Body"));
         float x = hero.position.x;
@@ -150,11 +155,25 @@ public class BattleTests : BattleTest
         Assert.Contains("Shotgun(Clone) anim=animation", o);
         Assert.DoesNotContain("Direct", o);
         Assert.Equal(0, PlayerPrefs.GetInt("ItemType0", -1));
+        FillsAtTheCooldownsPace(0, CharacterItem.GetSkillLeft());
         o = Play("key Keypad2", "wait 0.1", "show Skills", "show UI/Bottom/Skill1");
         Assert.Contains("Claymore", o);
         Assert.Matches("Skill1 value=0\\.0\\d", o);
         Assert.Contains("ClaymoreCopy(Clone)", Play("key Keypad2", "wait 0.1", "show ClaymoreCopy(Clone)"));
         Assert.Equal(0, PlayerPrefs.GetInt("ItemType5", -1));
+        FillsAtTheCooldownsPace(1, CharacterItem.GetSkillRight());
+    }
+
+    /// <summary>
+    /// A gauge that an item restarted during its cooldown still fills at the pace of one cooldown.
+    /// </summary>
+    static void FillsAtTheCooldownsPace(int slot, string skill)
+    {
+        UIProgressBar bar = GameObject.Find("UI/Bottom/Skill" + slot).GetComponent<UIProgressBar>();
+        float cooldown = float.Parse(MonoSingleton<SkillManager>.inst.skills[int.Parse(skill.Descryption())].mData.cooldown.Descryption(), CultureInfo.InvariantCulture);
+        float value = bar.value;
+        Play("wait 1");
+        Assert.InRange(bar.value - value, 0.8f / cooldown, 1.2f / cooldown);
     }
 
     [Fact]

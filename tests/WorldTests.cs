@@ -1,5 +1,9 @@
 using System;
+using System.IO;
+using System.Linq;
 using GalsafenUtils;
+using Lion;
+using MiniJSON;
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +32,21 @@ public class WorldTests : BattleTest
         Assert.Matches("4 \\[worldmap_spot_ing\\]\\s+Label \"15\"\\s+small_box", spots);
         Assert.Equal(new Vector3(-250, -40, 0), GameObject.Find("WORLD/Map/Player").transform.localPosition);
         Assert.Matches("Gun\\s+Gun03\\s+Sword\\s+Sword01\\s", o);
+    }
+
+    [Fact]
+    public void MapShowsTheRewardBoxesOfASavedRewardTableOfFewerWaves()
+    {
+        Stage(12);
+        Start();
+        // The rows of the first 20 waves, saved where the table is read first, and read again.
+        var rows = Enumerable.Range(0, 20).ToDictionary(i => (i + 1).ToString(), i => RewardStats.Reward[i]);
+        File.WriteAllText(Path.Combine(dataPath, "_RewardData.txt"), new EncyptUtil().EncryptString(Json.Serialize(rows)));
+        RewardStats.Reward = new string[RewardStats.MaxWave][];
+        RewardStats.isLoad = false;
+        RewardStats.LoadData();
+        string o = Play("click WORLD/Popups/Notice/Close", "click WORLD/Menu/Shop", "wait 4", "click TopUI/Back", "wait 4", "show WORLD/Map/Theme1/WAVE_Object");
+        Assert.Matches("4 \\[worldmap_spot_ing\\]\\s+Label \"15\"\\s+small_box", o);
     }
 
     [Fact]
