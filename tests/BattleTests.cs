@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -78,7 +77,9 @@ public class BattleTests : BattleTest
         Fight(6);
         // The dust puffs outlast the 0.2 s between them, so all three play at once while the hero walks on.
         string o = null;
-        Assert.True(Task.Run(() => o = Play("wait 4", "press UI/Bottom/Right", "wait 1", "show Game/Hero/Player/Body")).Wait(60000));
+        Thread walk = new Thread(() => o = Play("wait 4", "press UI/Bottom/Right", "wait 1", "show Game/Hero/Player/Body")) { IsBackground = true };
+        walk.Start();
+        Assert.True(walk.Join(60000));
         Assert.Contains("Body anim=Walk", o);
         Transform hero = GameObject.Find("Game/Hero/Player").transform;
         Assert.Contains("Body anim=Idle", Play("release UI/Bottom/Right", "show Game/Hero/Player/Body"));
