@@ -95,8 +95,8 @@ public class SkillManager : MonoSingleton<SkillManager>
                 }
                 else
                 {
-                    GameObject obj = Instantiate(skills_copy[int.Parse(CharacterItem.GetSkillLeft().Descryption())].gameObject);
-                    obj.GetComponent<SkillData>().SkillOn();
+                    GameObject copy = Instantiate(skills_copy[int.Parse(CharacterItem.GetSkillLeft().Descryption())].gameObject);
+                    copy.GetComponent<SkillData>().SkillOn();
                 }
 
                 Cross_ItemManager.UseItem((Cross_ItemManager.ItemType)int.Parse(CharacterItem.GetSkillLeft().Descryption()));
@@ -146,9 +146,9 @@ public class SkillManager : MonoSingleton<SkillManager>
                 }
                 else
                 {
-                    GameObject item1 =
+                    GameObject copy =
                         Instantiate(skills_copy[int.Parse(CharacterItem.GetSkillRight().Descryption())].gameObject);
-                    item1.GetComponent<SkillData>().SkillOn();
+                    copy.GetComponent<SkillData>().SkillOn();
                 }
 
                 Cross_ItemManager.UseItem(
