@@ -99,8 +99,8 @@ public class UIBatcher : MonoBehaviour
         // used by every anchor below.
         myScreen_x = UI_Camera.ScreenToWorldPoint(Vector3.zero).x;
         myScreen_y = UI_Camera.ScreenToWorldPoint(Vector3.zero).y;
-        myScreen_width = UI_Camera.ScreenToWorldPoint(new Vector3((float)Screen.width, 0, 0)).x - myScreen_x;
-        myScreen_height = UI_Camera.ScreenToWorldPoint(new Vector3(0, (float)Screen.height, 0)).y - myScreen_y;
+        myScreen_width = UI_Camera.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x - myScreen_x;
+        myScreen_height = UI_Camera.ScreenToWorldPoint(new Vector3(0, Screen.height, 0)).y - myScreen_y;
 
         if (isScale)
         {
