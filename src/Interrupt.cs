@@ -31,7 +31,7 @@ public class Interrupt : MonoBehaviour {
         int iMaxDamage = int.Parse(_damage.Descryption());
         // Damage takes off a share of the full gauge; with a maximum of 200, a hit of 50 removes
         // 0.25.
-        pgb_Gauge.Value -= (float)damage / (float)iMaxDamage;
+        pgb_Gauge.Value -= (float)damage / iMaxDamage;
         if (pgb_Gauge.Value <= 0)
         {
             gameObject.SetActive(false);
