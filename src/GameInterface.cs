@@ -157,10 +157,10 @@ public class GameInterface : MonoSingleton<GameInterface>
         Time.timeScale = 1f;
         yield return new WaitForSeconds(0.3f);
 
-        int nValue = int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption());
+        int nStage = int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption());
         // Stages 0 to 5 use the tutorial. Its state is reset here, and enemy respawning is left
         // for the tutorial to start through Enemy_Respawn_Start.
-        if (nValue < 6)
+        if (nStage < 6)
         {
             MonoSingleton<GameDataManager>.inst.Tutorial_State = 0;
         }
@@ -216,7 +216,7 @@ public class GameInterface : MonoSingleton<GameInterface>
         this.managerPoint.fMaxPoint = MonoSingleton<GameDataManager>.inst.MaxPoint;
         this.managerPoint.enabled = true;
         // Stages 6 and up start enemies right away.
-        if (nValue > 5)
+        if (nStage > 5)
         {
             this.managerEnemyRespawner.StartRespawn();
         }
