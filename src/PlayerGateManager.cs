@@ -67,9 +67,9 @@ public class PlayerGateManager : MonoBehaviour
 
         // Integer HP is cast to float before dividing, so the bars show fractions, for example
         // 150/300 = 0.5.
-        this.pgb_HP.Value = (float) this.hp / (float) this.maxHp;
-        this.ngui_pgb_HP.value = (float) this.hp / (float) this.maxHp;
-        this.ngui_warning_pgb_HP.value = (float) this.hp / (float) this.maxHp;
+        this.pgb_HP.Value = (float) this.hp / this.maxHp;
+        this.ngui_pgb_HP.value = (float) this.hp / this.maxHp;
+        this.ngui_warning_pgb_HP.value = (float) this.hp / this.maxHp;
 
         this.CastleSprite.color = Color.white;
 
