@@ -41,13 +41,13 @@ public class TopUIManager : MonoSingleton<TopUIManager>
 
         // Rotates through three offers. The counter goes up on every enable, even when no offer is
         // shown.
-        int pp = nShowPopup % 3;
-        int pppp = int.Parse(TextMeshExtension.Descryption(MonoSingleton<GameDataManager>.inst.GetCurrentStage())) + 1;
+        int nOffer = nShowPopup % 3;
+        int nWave = int.Parse(TextMeshExtension.Descryption(MonoSingleton<GameDataManager>.inst.GetCurrentStage())) + 1;
         // Waves 10 to 30 with under 5000 coins get the first set of offers. Waves 31 to 100 with
         // under 8000 coins get the second.
-        if (pppp >= 10 && pppp <= 30 && int.Parse(MoneyData.GetValue()) < 5000)
+        if (nWave >= 10 && nWave <= 30 && int.Parse(MoneyData.GetValue()) < 5000)
         {
-            switch (pp)
+            switch (nOffer)
             {
                 case 0:
                     MonoSingleton<GameDataManager>.inst.GoldPackageOn();
@@ -61,9 +61,9 @@ public class TopUIManager : MonoSingleton<TopUIManager>
             }
 
         }
-        else if (pppp > 30 && pppp <= 100 && int.Parse(MoneyData.GetValue()) < 8000)
+        else if (nWave > 30 && nWave <= 100 && int.Parse(MoneyData.GetValue()) < 8000)
         {
-            switch (pp)
+            switch (nOffer)
             {
                 case 0:
                     MonoSingleton<GameDataManager>.inst.BagPackageOn();
