@@ -17,7 +17,7 @@ public static class CharacterStats
     /// Level indexes are zero-based, so the highest reachable level is one less than each entry
     /// here.
     /// </summary>
-    public static int[] PlayerMaxLevel = new int[7] { 30, 20, 20, 20, 20, 20, 20 };
+    public static int[] PlayerMaxLevel = new int[MaxPlayer] { 30, 20, 20, 20, 20, 20, 20 };
 
     public static string[][] player = new string[MaxPlayer][];
 

@@ -201,11 +201,11 @@ public static class SkillDataStats
             if (type == skill[i][0])
             {
                 skillarr.id = skill[i][0];
-                skillarr.level = skill[i][1 + Level * 5];
-                skillarr.damage = skill[i][2 + Level * 5];
-                skillarr.cooldown = skill[i][3 + Level * 5];
-                skillarr.duringtime = skill[i][4 + Level * 5];
-                skillarr.price = skill[i][5 + Level * 5];
+                skillarr.level = skill[i][1 + Level * Maxstats];
+                skillarr.damage = skill[i][2 + Level * Maxstats];
+                skillarr.cooldown = skill[i][3 + Level * Maxstats];
+                skillarr.duringtime = skill[i][4 + Level * Maxstats];
+                skillarr.price = skill[i][5 + Level * Maxstats];
                 return skillarr;
             }
         }

@@ -111,9 +111,9 @@ public class WeaponData : MonoBehaviour
             if (type == weapon[i][0])
             {
                 weaponarr.id = weapon[i][0];
-                weaponarr.level = weapon[i][1 + Level * 3];
-                weaponarr.damage = weapon[i][2 + Level * 3];
-                weaponarr.price = weapon[i][3 + Level * 3];
+                weaponarr.level = weapon[i][1 + Level * weaponStats];
+                weaponarr.damage = weapon[i][2 + Level * weaponStats];
+                weaponarr.price = weapon[i][3 + Level * weaponStats];
                 return weaponarr;
             }
         }
