@@ -266,7 +266,7 @@ public class SkillInfomanager : MonoBehaviour
 
     void BuySkill()
     {
-        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting((ePopupType)(int.Parse(currentSkill.name) + 10), true, currentSkill, BaughtSkill);
+        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting((ePopupType)(int.Parse(currentSkill.name) + (int)ePopupType.SKILL_0), true, currentSkill, BaughtSkill);
     }
 
     /// <summary>
@@ -283,7 +283,7 @@ public class SkillInfomanager : MonoBehaviour
 
     void UpgradeSkill()
     {
-        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting((ePopupType)(int.Parse(currentSkill.name) + 10), false, currentSkill, UpgradedSkill);
+        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting((ePopupType)(int.Parse(currentSkill.name) + (int)ePopupType.SKILL_0), false, currentSkill, UpgradedSkill);
     }
 
     void UpgradedSkill()

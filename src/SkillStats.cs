@@ -41,12 +41,12 @@ public class SkillStats : MonoBehaviour
         MonoSingleton<GameDataManager>.inst.SfxSoundPlay(GameDataManager.SfxAudioClipName.CLICK);
         // The popup type is the object's numeric name plus 10. For example, skill "3" opens popup
         // type 13.
-        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting((ePopupType)(int.Parse(gameObject.name) + 10), true, this, RefreshStats);
+        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting((ePopupType)(int.Parse(gameObject.name) + (int)ePopupType.SKILL_0), true, this, RefreshStats);
     }
     void UpgradePopupOn(GameObject go)
     {
         MonoSingleton<GameDataManager>.inst.SfxSoundPlay(GameDataManager.SfxAudioClipName.CLICK);
-        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting((ePopupType)(int.Parse(gameObject.name)+ 10), false, this, RefreshStats);
+        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting((ePopupType)(int.Parse(gameObject.name)+ (int)ePopupType.SKILL_0), false, this, RefreshStats);
     }
 
     public void RefreshStats()
