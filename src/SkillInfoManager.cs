@@ -295,14 +295,14 @@ public class SkillInfomanager : MonoBehaviour
     void RemoveSkill(tk2dUIItem source)
     {
         // Each cancel button is named "0" or "1" after the slot it clears, not after a skill.
-        int skillindex = int.Parse(source.name);
-        if (selectedIndex[skillindex] == -1)
+        int slot = int.Parse(source.name);
+        if (selectedIndex[slot] == -1)
             return;
 
-        DeSelectSkill(skillindex);
-        selectedIndex[skillindex] = -1;
+        DeSelectSkill(slot);
+        selectedIndex[slot] = -1;
 
-        if (skillindex == 0)
+        if (slot == 0)
         {
             // -1 is saved in the same encrypted form as the skill ids, so Init reads it back as an
             // empty slot.
