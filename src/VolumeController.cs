@@ -24,14 +24,14 @@ public class VolumeController : MonoBehaviour {
         scrSound.OnScroll -= OnScolling;
     }
 
-    void OnScolling(tk2dUIScrollbar obj)
+    void OnScolling(tk2dUIScrollbar scrollbar)
     {
-        if(obj == scrMusic)
+        if(scrollbar == scrMusic)
         {
-            VolumeManager.SetVolume(obj.Value, SOUNDTYPE.MUSIC);
-        }else if(obj == scrSound)
+            VolumeManager.SetVolume(scrollbar.Value, SOUNDTYPE.MUSIC);
+        }else if(scrollbar == scrSound)
         {
-            VolumeManager.SetVolume(obj.Value, SOUNDTYPE.SOUND);
+            VolumeManager.SetVolume(scrollbar.Value, SOUNDTYPE.SOUND);
         }
     }
 }
