@@ -155,7 +155,7 @@ public static class SkillDataStats
         int level = int.Parse(GetSkillLevel(type).Descryption());
         level++;
 
-        int lvCheckIdx = 0;
+        int maxLevelCount = 0;
 
         for (int i = 0; i < skillMax; i++)
         {
@@ -174,11 +174,11 @@ public static class SkillDataStats
 
             if (lvCheck >= MaxLevel[i] - 1)
             {
-                lvCheckIdx++;
+                maxLevelCount++;
             }
         }
 
-        if (lvCheckIdx >= skillMax)
+        if (maxLevelCount >= skillMax)
         {
             GoogleService.inst.Achievement_Complete(13);
         }
