@@ -183,7 +183,7 @@ public class AdmobManager : MonoSingleton<AdmobManager> {
             
             // Example: height 1920 and ad height 250 give (960 - 250) / 2 = 355. This value is
             // only logged; the banner is placed at 10, 55.
-            int posY = (int)((h/2) - (adh))/2;
+            int posY = ((h/2) - (adh))/2;
 
             Debug.Log("Banner Size : " + AdSize.MediumRectangle.Width + " : " + AdSize.MediumRectangle.Height + " : " + h);
             Debug.Log("Banner position : " + posY);
