@@ -148,10 +148,9 @@ public class Player : CharacterData
 		// All dust puffs share the first puff's local position as their reset point, so pf_Dust
 		// must hold at least one element.
 		dustPosition = pf_Dust[0].transform.localPosition;
-		SkeletonAnimation[] array = pf_Dust;
-		for (int j = 0; j < array.Length; j++)
+		for (int j = 0; j < pf_Dust.Length; j++)
 		{
-			SkeletonAnimation dust = array[j];
+			SkeletonAnimation dust = pf_Dust[j];
 			// Each closure captures its own dust instance because it is declared inside the loop;
 			// when the puff finishes it is re-parented under the skeleton and parked at the shared
 			// start position so MoveDustShow can reuse it.
@@ -246,8 +245,7 @@ public class Player : CharacterData
 		{
 			return false;
 		}
-		GameObject[] array = go_enemyObject;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in go_enemyObject)
 		{
 			if (gameObject.activeSelf)
 			{
@@ -279,8 +277,7 @@ public class Player : CharacterData
 		{
 			return;
 		}
-		GameObject[] array = go_enemyObject;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in go_enemyObject)
 		{
 			if (gameObject.activeSelf)
 			{
@@ -599,8 +596,7 @@ public class Player : CharacterData
 				if (!bFirstAttack)
 				{
 					WalkingRight(null, isPress: true);
-					GameObject[] array = go_enemyObject;
-					foreach (GameObject gameObject in array)
+					foreach (GameObject gameObject in go_enemyObject)
 					{
 						if (gameObject.activeSelf && UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), gameObject.transform.position.sY()) <= 30f && SpineBoneAnim.transform.position.x < gameObject.transform.position.x)
 						{
@@ -1046,8 +1042,7 @@ public class Player : CharacterData
 		// death stops the coroutine. While every puff is active, it waits a frame and looks again.
 		while (true)
 		{
-			SkeletonAnimation[] array = pf_Dust;
-			foreach (SkeletonAnimation item in array)
+			foreach (SkeletonAnimation item in pf_Dust)
 			{
 				if (!item.gameObject.activeSelf)
 				{
