@@ -112,22 +112,22 @@ public class Player : CharacterData
 		boneAnim.SwapBoneTexture("Sword", "Ch", "none", "Ch", currentSwordWeapon);
 		// Saved weapon levels are read as encrypted strings keyed by the weapon id, and a negative
 		// decoded level is clamped to zero before the weapon table lookup.
-		int num = int.Parse(PlayerPrefs.GetString(CharacterItem.GetGunData(), "0".Encryption()).Descryption());
-		if (num < 0)
+		int gunLevel = int.Parse(PlayerPrefs.GetString(CharacterItem.GetGunData(), "0".Encryption()).Descryption());
+		if (gunLevel < 0)
 		{
-			num = 0;
+			gunLevel = 0;
 		}
-		int num2 = int.Parse(PlayerPrefs.GetString(CharacterItem.GetSwordData(), "0".Encryption()).Descryption());
-		if (num2 < 0)
+		int swordLevel = int.Parse(PlayerPrefs.GetString(CharacterItem.GetSwordData(), "0".Encryption()).Descryption());
+		if (swordLevel < 0)
 		{
-			num2 = 0;
+			swordLevel = 0;
 		}
-		WeaponDataArr weaponData = WeaponData.GetWeaponData(CharacterItem.GetGunData(), num);
-		WeaponDataArr weaponData2 = WeaponData.GetWeaponData(CharacterItem.GetSwordData(), num2);
+		WeaponDataArr gunWeapon = WeaponData.GetWeaponData(CharacterItem.GetGunData(), gunLevel);
+		WeaponDataArr swordWeapon = WeaponData.GetWeaponData(CharacterItem.GetSwordData(), swordLevel);
 		// Weapon damage is added onto the stored base damage here, once per Start; the stat is
 		// kept encrypted, so it is decoded, summed and re-encoded.
-		mData.dataAttackDamage = (int.Parse(mData.dataAttackDamage.Descryption()) + int.Parse(weaponData2.damage.Descryption())).ToString().Encryption();
-		mData.dataArrowDamage = (int.Parse(mData.dataArrowDamage.Descryption()) + int.Parse(weaponData.damage.Descryption())).ToString().Encryption();
+		mData.dataAttackDamage = (int.Parse(mData.dataAttackDamage.Descryption()) + int.Parse(swordWeapon.damage.Descryption())).ToString().Encryption();
+		mData.dataArrowDamage = (int.Parse(mData.dataArrowDamage.Descryption()) + int.Parse(gunWeapon.damage.Descryption())).ToString().Encryption();
 		// This subscription runs unconditionally, so SpineBoneAnim must be assigned even though
 		// the branch above allows it to be null.
 		SpineBoneAnim.state.Start += delegate(Spine.TrackEntry a)
@@ -171,9 +171,9 @@ public class Player : CharacterData
 		else if (MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption() == "1" || MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption() == "2" || MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption() == "3" || MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption() == "4" || MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption() == "5")
 		{
 			nTutorial_State = 2;
-			int num3 = int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption());
-			MonoSingleton<GameDataManager>.inst.Tutorial_Summon_Type = num3;
-			switch (num3)
+			int stage = int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption());
+			MonoSingleton<GameDataManager>.inst.Tutorial_Summon_Type = stage;
+			switch (stage)
 			{
 			case 1:
 				MonoSingleton<GameDataManager>.inst.nSetPoint = 10f;
@@ -245,11 +245,11 @@ public class Player : CharacterData
 		{
 			return false;
 		}
-		foreach (GameObject gameObject in go_enemyObject)
+		foreach (GameObject enemy in go_enemyObject)
 		{
-			if (gameObject.activeSelf)
+			if (enemy.activeSelf)
 			{
-				if (UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), gameObject.transform.position.sY()) > 20f && UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), gameObject.transform.position.sY()) < 30f && SpineBoneAnim.transform.position.x < gameObject.transform.position.x)
+				if (UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) > 20f && UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) < 30f && SpineBoneAnim.transform.position.x < enemy.transform.position.x)
 				{
 					return true;
 				}
@@ -277,13 +277,13 @@ public class Player : CharacterData
 		{
 			return;
 		}
-		foreach (GameObject gameObject in go_enemyObject)
+		foreach (GameObject enemy in go_enemyObject)
 		{
-			if (gameObject.activeSelf)
+			if (enemy.activeSelf)
 			{
-				if (UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), gameObject.transform.position.sY()) <= 23f)
+				if (UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) <= 23f)
 				{
-					if (SpineBoneAnim.transform.position.x < gameObject.transform.position.x)
+					if (SpineBoneAnim.transform.position.x < enemy.transform.position.x)
 					{
 						if (moveState != movestate.left)
 						{
@@ -305,7 +305,7 @@ public class Player : CharacterData
 						return;
 					}
 				}
-				if (UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), gameObject.transform.position.sY()) > 30f)
+				if (UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) > 30f)
 				{
 					if (fArrowdelayTime <= 0f && moveState != movestate.right)
 					{
@@ -409,8 +409,8 @@ public class Player : CharacterData
 			{
 				Tutorial_Move.SetActive(value: true);
 			}
-			int num = int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption());
-			if (num > 0 && num < 6 && (MonoSingleton<GameDataManager>.inst.Tutorial_State == 0 || MonoSingleton<GameDataManager>.inst.Tutorial_State == 15) && MonoSingleton<GameInterface>.inst.gameState == GAMESTATE.game)
+			int stage = int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption());
+			if (stage > 0 && stage < 6 && (MonoSingleton<GameDataManager>.inst.Tutorial_State == 0 || MonoSingleton<GameDataManager>.inst.Tutorial_State == 15) && MonoSingleton<GameInterface>.inst.gameState == GAMESTATE.game)
 			{
 				Tutorial_Summon.SetActive(value: true);
 			}
@@ -596,9 +596,9 @@ public class Player : CharacterData
 				if (!bFirstAttack)
 				{
 					WalkingRight(null, isPress: true);
-					foreach (GameObject gameObject in go_enemyObject)
+					foreach (GameObject enemy in go_enemyObject)
 					{
-						if (gameObject.activeSelf && UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), gameObject.transform.position.sY()) <= 30f && SpineBoneAnim.transform.position.x < gameObject.transform.position.x)
+						if (enemy.activeSelf && UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) <= 30f && SpineBoneAnim.transform.position.x < enemy.transform.position.x)
 						{
 							WalkingRight(null, isPress: false);
 							WalkEnd(null);
@@ -985,8 +985,8 @@ public class Player : CharacterData
 			}
 			else
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(go_ShotGun);
-				gameObject.SetActive(value: true);
+				GameObject shotGun = UnityEngine.Object.Instantiate(go_ShotGun);
+				shotGun.SetActive(value: true);
 			}
 			// Damage lands 0.3 seconds after the shot animation starts, roughly when the
 			// projectile arrives; melee lands after 0.5 seconds. Walking cancels only the melee
@@ -1042,16 +1042,16 @@ public class Player : CharacterData
 		// death stops the coroutine. While every puff is active, it waits a frame and looks again.
 		while (true)
 		{
-			foreach (SkeletonAnimation item in pf_Dust)
+			foreach (SkeletonAnimation dust in pf_Dust)
 			{
-				if (!item.gameObject.activeSelf)
+				if (!dust.gameObject.activeSelf)
 				{
-					item.gameObject.SetActive(value: true);
-					item.transform.parent = null;
-					item.state.SetAnimation(0, "animation", false);
+					dust.gameObject.SetActive(value: true);
+					dust.transform.parent = null;
+					dust.state.SetAnimation(0, "animation", false);
 					if (VolumeManager.volume_SOUND != 0f)
 					{
-						item.GetComponent<AudioSource>().Play();
+						dust.GetComponent<AudioSource>().Play();
 					}
 					yield return new WaitForSeconds(0.2f);
 				}
