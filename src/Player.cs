@@ -407,12 +407,12 @@ public class Player : CharacterData
 		{
 			if (MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption() == "0" && MonoSingleton<GameDataManager>.inst.Tutorial_State == 0 && MonoSingleton<GameInterface>.inst.gameState == GAMESTATE.game)
 			{
-				Tutorial_Move.SetActive(value: true);
+				Tutorial_Move.SetActive(true);
 			}
 			int stage = int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption());
 			if (stage > 0 && stage < 6 && (MonoSingleton<GameDataManager>.inst.Tutorial_State == 0 || MonoSingleton<GameDataManager>.inst.Tutorial_State == 15) && MonoSingleton<GameInterface>.inst.gameState == GAMESTATE.game)
 			{
-				Tutorial_Summon.SetActive(value: true);
+				Tutorial_Summon.SetActive(true);
 			}
 		}
 
@@ -474,7 +474,7 @@ public class Player : CharacterData
 				}
 				if (MonoSingleton<GameDataManager>.inst.Tutorial_State == 0 && isWalkR)
 				{
-					Tutorial_Move.transform.Find("Sprite").gameObject.SetActive(value: false);
+					Tutorial_Move.transform.Find("Sprite").gameObject.SetActive(false);
 					CancelInvoke("AttackSpineEnemy");
 					if (coMoveDust == null)
 					{
@@ -545,7 +545,7 @@ public class Player : CharacterData
 					if (boneAnim.mMeshColor.a <= 0.01f)
 					{
 						boneAnim.updateColors = false;
-						base.gameObject.SetActive(value: false);
+						base.gameObject.SetActive(false);
 					}
 				}
 				return;
@@ -557,8 +557,8 @@ public class Player : CharacterData
 			if (SpineBoneAnim.Skeleton.a <= 0.01f)
 			{
 				PlayerPrefs.SetInt("ContinueFail", PlayerPrefs.GetInt("ContinueFail", 0) + 1);
-				go_bloodPopup.SetActive(value: true);
-				base.gameObject.SetActive(value: false);
+				go_bloodPopup.SetActive(true);
+				base.gameObject.SetActive(false);
 				PlayerPrefs.SetInt("nDieCount", PlayerPrefs.GetInt("nDieCount", 0) + 1);
 				PlayerPrefs.SetInt("nMaxDieCount", PlayerPrefs.GetInt("nMaxDieCount", 0) + 1);
 				PlayerPrefs.Save();
@@ -569,16 +569,16 @@ public class Player : CharacterData
 		{
 			if (base.transform.localScale.x > 0f)
 			{
-				Shot_Attack.SetActive(value: true);
+				Shot_Attack.SetActive(true);
 			}
 			else
 			{
-				Shot_Attack.SetActive(value: false);
+				Shot_Attack.SetActive(false);
 			}
 		}
 		else
 		{
-			Shot_Attack.SetActive(value: false);
+			Shot_Attack.SetActive(false);
 		}
 		if (MonoSingleton<_GameUIManager>.inst.isAuto)
 		{
@@ -665,7 +665,7 @@ public class Player : CharacterData
                 Debug.Log("adsasdasdadada555555");
                 state = ANIMSTATE.walk;
             }
-            Shot_Attack.SetActive(value: false);
+            Shot_Attack.SetActive(false);
         }
 
         if (isWalkR)
@@ -828,8 +828,8 @@ public class Player : CharacterData
 			if (!isShotGun)
 			{
 				SoundPlayManager.playClip(source_Effect, clip_Shot[UnityEngine.Random.Range(0, clip_Shot.Length)]);
-				go_ShotEffect.SetActive(value: false);
-				go_ShotEffect.SetActive(value: true);
+				go_ShotEffect.SetActive(false);
+				go_ShotEffect.SetActive(true);
 				tAttackTarget.transform.SendMessage("Hit", int.Parse(mData.dataArrowDamage.Descryption()), SendMessageOptions.DontRequireReceiver);
 				fArrowdelayTime = float.Parse(mData.dataShotdelayTime.Descryption(), System.Globalization.CultureInfo.InvariantCulture);
 			}
@@ -914,8 +914,8 @@ public class Player : CharacterData
 		// sound is stopped.
 		if (ngui_pgb_HP.value < 0.3f && ngui_pgb_HP.value != 0f)
 		{
-			eff_Blood.gameObject.SetActive(value: true);
-			pgb_HP.gameObject.SetActive(value: true);
+			eff_Blood.gameObject.SetActive(true);
+			pgb_HP.gameObject.SetActive(true);
 			if (damage > 0)
 			{
 				eff_Blood.OnEffect(ngui_pgb_HP.value, isGreen: false);
@@ -972,9 +972,9 @@ public class Player : CharacterData
 			if (!isShotGun)
 			{
 				SoundPlayManager.playClip(source_Effect, clip_Shot[UnityEngine.Random.Range(0, clip_Shot.Length)]);
-				go_ShotEffect.SetActive(value: false);
-				go_ShotEffect.SetActive(value: true);
-				weapawn_Arrow.gameObject.SetActive(value: true);
+				go_ShotEffect.SetActive(false);
+				go_ShotEffect.SetActive(true);
+				weapawn_Arrow.gameObject.SetActive(true);
 				weapawn_Arrow.Shot(tAttackTarget);
 				if (MonoSingleton<_GameUIManager>.inst.isAuto)
 				{
@@ -986,7 +986,7 @@ public class Player : CharacterData
 			else
 			{
 				GameObject shotGun = UnityEngine.Object.Instantiate(go_ShotGun);
-				shotGun.SetActive(value: true);
+				shotGun.SetActive(true);
 			}
 			// Damage lands 0.3 seconds after the shot animation starts, roughly when the
 			// projectile arrives; melee lands after 0.5 seconds. Walking cancels only the melee
@@ -1017,8 +1017,8 @@ public class Player : CharacterData
 		else
 		{
 			CameraMove.CameraScaleTween();
-			go_SkillShotGunEffect.SetActive(value: false);
-			go_SkillShotGunEffect.SetActive(value: true);
+			go_SkillShotGunEffect.SetActive(false);
+			go_SkillShotGunEffect.SetActive(true);
 			for (int i = 0; i < tTracker.targets.Count; i++)
 			{
 				tTracker.targets[i].transform.SendMessage("Hit", int.Parse(mData.dataArrowDamage.Descryption()) + int.Parse(ShotgunDamage.Descryption()), SendMessageOptions.DontRequireReceiver);
@@ -1046,7 +1046,7 @@ public class Player : CharacterData
 			{
 				if (!dust.gameObject.activeSelf)
 				{
-					dust.gameObject.SetActive(value: true);
+					dust.gameObject.SetActive(true);
 					dust.transform.parent = null;
 					dust.state.SetAnimation(0, "animation", false);
 					if (VolumeManager.volume_SOUND != 0f)
@@ -1062,6 +1062,6 @@ public class Player : CharacterData
 
 	public void HideObject(GameObject go)
 	{
-		go.SetActive(value: false);
+		go.SetActive(false);
 	}
 }
