@@ -294,7 +294,7 @@ public class Player : CharacterData
 						}
 						else
 						{
-							if (!(fArrowdelayTime <= 0f))
+							if (fArrowdelayTime > 0f)
 							{
 								break;
 							}
@@ -716,7 +716,7 @@ public class Player : CharacterData
 			// gated by its own cooldown.
 			if (CheckNearCount())
 			{
-				if (!(fAttackdelayTime > 0f))
+				if (fAttackdelayTime <= 0f)
 				{
 					state = ANIMSTATE.attack;
 					if (MonoSingleton<GameDataManager>.inst.Tutorial_State == 10)
@@ -725,7 +725,7 @@ public class Player : CharacterData
 					}
 				}
 			}
-			else if (!(fArrowdelayTime > 0f))
+			else if (fArrowdelayTime <= 0f)
 			{
 				state = ANIMSTATE.shot;
 			}
@@ -896,7 +896,7 @@ public class Player : CharacterData
 	{
 		// Ignored while the hero is fading, because alpha below 1 means dying. Setting idle before
 		// shot forces a state change so the shot animation restarts.
-		if (!(SpineBoneAnim.Skeleton.a < 1f))
+		if (SpineBoneAnim.Skeleton.a >= 1f)
 		{
 			isShotGun = true;
 			tMyTrans.localScale = Vector3.one;
