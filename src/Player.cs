@@ -94,7 +94,7 @@ public class Player : CharacterData
         // Regen scales geometrically with the decoded level: initial value ×
         // fHPGrownValue^(level-1), rounded. Example: 2 per second, growth 1.1, level 3 gives
         // round(2 × 1.21) = 2; level 1 always keeps the initial value.
-        iHpRegenPerSecondsInitValue = (int)Math.Round((double)iHpRegenPerSecondsInitValue * Math.Pow((double)fHPGrownValue, double.Parse(mData.dataLevel.Descryption()) - 1.0));
+        iHpRegenPerSecondsInitValue = (int)Math.Round(iHpRegenPerSecondsInitValue * Math.Pow(fHPGrownValue, double.Parse(mData.dataLevel.Descryption()) - 1.0));
 		if (SpineBoneAnim == null)
 		{
 			attackNext = new QueuedPlay("Attack", "Idle", ANIMSTATE.delay);
