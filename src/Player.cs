@@ -249,7 +249,7 @@ public class Player : CharacterData
 		{
 			if (enemy.activeSelf)
 			{
-				if (UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) > 20f && UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) < 30f && SpineBoneAnim.transform.position.x < enemy.transform.position.x)
+				if (Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) > 20f && Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) < 30f && SpineBoneAnim.transform.position.x < enemy.transform.position.x)
 				{
 					return true;
 				}
@@ -281,7 +281,7 @@ public class Player : CharacterData
 		{
 			if (enemy.activeSelf)
 			{
-				if (UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) <= 23f)
+				if (Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) <= 23f)
 				{
 					if (SpineBoneAnim.transform.position.x < enemy.transform.position.x)
 					{
@@ -305,7 +305,7 @@ public class Player : CharacterData
 						return;
 					}
 				}
-				if (UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) > 30f)
+				if (Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) > 30f)
 				{
 					if (fArrowdelayTime <= 0f && moveState != movestate.right)
 					{
@@ -598,7 +598,7 @@ public class Player : CharacterData
 					WalkingRight(null, isPress: true);
 					foreach (GameObject enemy in go_enemyObject)
 					{
-						if (enemy.activeSelf && UnityEngine.Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) <= 30f && SpineBoneAnim.transform.position.x < enemy.transform.position.x)
+						if (enemy.activeSelf && Vector2.Distance(SpineBoneAnim.transform.position.sY(), enemy.transform.position.sY()) <= 30f && SpineBoneAnim.transform.position.x < enemy.transform.position.x)
 						{
 							WalkingRight(null, isPress: false);
 							WalkEnd(null);
