@@ -345,7 +345,7 @@ public class GameDataManager : MonoSingleton<GameDataManager>
     /// </summary>
     public static string Base64Decode(string src)
     {
-        System.Text.ASCIIEncoding enc = new ASCIIEncoding();
+        ASCIIEncoding enc = new ASCIIEncoding();
         byte[] bytes_64_encoded_array = Convert.FromBase64String(src);
         return enc.GetString(bytes_64_encoded_array);
     }
@@ -355,7 +355,7 @@ public class GameDataManager : MonoSingleton<GameDataManager>
     /// </summary>
     public static string Base64Encode(string src)
     {
-        System.Text.ASCIIEncoding enc = new ASCIIEncoding();
+        ASCIIEncoding enc = new ASCIIEncoding();
         byte[] byte_array = enc.GetBytes(src);
         return Convert.ToBase64String(byte_array);
     }
