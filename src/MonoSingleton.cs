@@ -11,17 +11,17 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
     {
         get
         {
-            if (MonoSingleton<T>._instance == null)
+            if (_instance == null)
             {
-                MonoSingleton<T>._instance = (FindObjectOfType(typeof(T)) as T);
-                if (MonoSingleton<T>._instance == null)
+                _instance = (FindObjectOfType(typeof(T)) as T);
+                if (_instance == null)
                 {
                     // Creates a new GameObject named after the type, so inst never returns null.
-                    MonoSingleton<T>._instance = new GameObject(typeof(T).Name).AddComponent<T>();
+                    _instance = new GameObject(typeof(T).Name).AddComponent<T>();
                 }
             }
 
-            return MonoSingleton<T>._instance;
+            return _instance;
         }
     }
 
@@ -32,12 +32,12 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
     {
         get
         {
-            if (MonoSingleton<T>._instance == null)
+            if (_instance == null)
             {
-                MonoSingleton<T>._instance = (FindObjectOfType(typeof(T)) as T);
+                _instance = (FindObjectOfType(typeof(T)) as T);
             }
 
-            return MonoSingleton<T>._instance;
+            return _instance;
         }
     }
 
@@ -45,14 +45,14 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
     {
         // The first instance to wake claims the slot. Later duplicates destroy their entire
         // GameObject, not just this component.
-        if (MonoSingleton<T>._instance == null)
+        if (_instance == null)
         {
-            MonoSingleton<T>._instance = (this as T);
+            _instance = (this as T);
             return;
         }
-        else if (MonoSingleton<T>._instance != (this as T))
+        else if (_instance != (this as T))
         {
-            Object.DestroyImmediate(base.gameObject);
+            Object.DestroyImmediate(gameObject);
             return;
         }
     }
