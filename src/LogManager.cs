@@ -55,12 +55,12 @@ public class LogManager : MonoBehaviour
         MD5 md = MD5.Create();
         // ASCII encoding turns non-ASCII characters into '?', which changes the hash.
         byte[] bytes = Encoding.ASCII.GetBytes(input);
-        byte[] array = md.ComputeHash(bytes);
+        byte[] hash = md.ComputeHash(bytes);
         StringBuilder stringBuilder = new StringBuilder();
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < hash.Length; i++)
         {
             // "X2" gives uppercase hex with two digits per byte, 32 characters in all.
-            stringBuilder.Append(array[i].ToString("X2"));
+            stringBuilder.Append(hash[i].ToString("X2"));
         }
 
         return stringBuilder.ToString();
