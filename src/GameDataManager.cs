@@ -401,9 +401,9 @@ public class GameDataManager : MonoSingleton<GameDataManager>
     {
         string strUnitEncodeValue = string.Empty;
 
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < sUnitType.Length; i++)
         {
-            if (i == 6)
+            if (i == sUnitType.Length - 1)
             {
                 strUnitEncodeValue += CharacterStats.GetLevel(sUnitType[i]).Descryption();
             }
@@ -441,9 +441,9 @@ public class GameDataManager : MonoSingleton<GameDataManager>
     {
         string strGunEncodeValue = string.Empty;
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < sGunType.Length; i++)
         {
-            if (i == 4)
+            if (i == sGunType.Length - 1)
             {
                 strGunEncodeValue += PlayerPrefs.GetString(sGunType[i].Encryption(), "-1".Encryption()).Descryption();
             }
@@ -459,9 +459,9 @@ public class GameDataManager : MonoSingleton<GameDataManager>
     {
         string strSwordEncodeValue = string.Empty;
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < sSwordType.Length; i++)
         {
-            if (i == 4)
+            if (i == sSwordType.Length - 1)
             {
                 strSwordEncodeValue += PlayerPrefs.GetString(sSwordType[i].Encryption(), "-1".Encryption()).Descryption();
             }
@@ -494,9 +494,9 @@ public class GameDataManager : MonoSingleton<GameDataManager>
     {
         string strSkillEncodeValue = string.Empty;
 
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < sSkillType.Length; i++)
         {
-            if (i == 8)
+            if (i == sSkillType.Length - 1)
             {
                 strSkillEncodeValue += SkillDataStats.GetSkillLevel(sSkillType[i]).Descryption();
             }
