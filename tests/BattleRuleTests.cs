@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the battle jobs rest on: stage advance and its cap, summon points, win and loss.
+/// The rules the battles rest on: stage advance and its cap, summon points, win and loss.
 /// </summary>
 public class BattleRuleTests : BattleTest
 {

@@ -51,7 +51,7 @@ public abstract class BattleTest : GameTest
 }
 
 /// <summary>
-/// One test for each battle job (J22-J34, and J40's battle music), played from the map as a player would.
+/// One test for each part of the battle and for its music, played from the map as a player would.
 /// </summary>
 public class BattleTests : BattleTest
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on: the ciphers, the shipped tables, hearts, the daily cycle, the back
+/// The rules the game rests on: the ciphers, the shipped tables, hearts, the daily cycle, the back
 /// key, the unit upgrade limits and the unpaid store.
 /// </summary>
 public class RuleTests : GameTest

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The ending (J35) and the services (J36-J41): server saves, scores, the purchase log, ads, music
+/// The ending and the services: server saves, scores, the purchase log, ads, music
 /// and the table export.
 /// </summary>
 public class ServiceTests : GameTest
@@ -28,7 +28,7 @@ public class ServiceTests : GameTest
     [Fact]
     public void SavesSendTheirFieldsToTheServer()
     {
-        // The saves no other job's test waits for (gold, hearts, units, daily, equip are seen there).
+        // The saves no other test waits for (gold, hearts, units, daily, equip are seen there).
         Start();
         GameDataManager g = GameDataManager.inst;
         PlayerPrefs.SetString("gun02".Encryption(), "0".Encryption());

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop's jobs (J15-J19, J21), reached from the world map's shop button.
+/// The shop, reached from the world map's shop button.
 /// </summary>
 public class ShopTests : GameTest
 {

@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// Start-up (J1, J2): the two splashes, then the title's data load that leads to the world map.
+/// Start-up: the two splashes, then the title's data load that leads to the world map.
 /// </summary>
 public class SplashTests : GameTest
 {

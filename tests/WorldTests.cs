@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world map's jobs (J3-J14, J20), played from the map as a player would.
+/// The world map and what it opens, played from the map as a player would.
 /// </summary>
 public class WorldTests : BattleTest
 {
