@@ -43,7 +43,7 @@ static class BattleScene
                 GameObject icon = new GameObject("SkillIcon" + k);
                 Transform direct = Obj("Direct", icon.transform).transform;
                 Tween<TweenScale>(direct.gameObject, 0.5f).to = new Vector3(1.2f, 1.2f, 1);
-                Build.Add<Cross_DirectItemCheck>(icon, "ClipSprite", Sprite("clip", icon.transform, "ingame_skill_bg_guage"),
+                Add<Cross_DirectItemCheck>(icon, "ClipSprite", Sprite("clip", icon.transform, "ingame_skill_bg_guage"),
                     "itemType", (Cross_ItemManager.ItemType)k, "Label_ItemCount", Label("Count", direct), "Btn_Shop", Button("Shop", icon.transform));
                 Sprite("Icon", icon.transform, "skill_icon_" + k);
                 return icon;
@@ -60,7 +60,7 @@ static class BattleScene
 
     static TargetTracker Tracker(GameObject go, float range, int layer)
     {
-        return Build.Add<TargetTracker>(go, "range", range, "targetLayers", 1 << layer);
+        return Add<TargetTracker>(go, "range", range, "targetLayers", 1 << layer);
     }
 
     /// <summary>
@@ -70,14 +70,14 @@ static class BattleScene
     static GameObject Fighter(string name, string id, bool enemy, float speed, float range, bool heals)
     {
         GameObject go = new GameObject(name) { layer = enemy ? Enemy : Ally };
-        CharacterData c = Build.Add<CharacterData>(go, "sCharID", id, "isEnemy", enemy, "fMoveSpeed", speed, "fDeadLine", 50f,
-            "SpineBoneAnim", Build.Add<SkeletonAnimation>(go), "tTargetable", Build.Add<Targetable>(go),
+        CharacterData c = Add<CharacterData>(go, "sCharID", id, "isEnemy", enemy, "fMoveSpeed", speed, "fDeadLine", 50f,
+            "SpineBoneAnim", Add<SkeletonAnimation>(go), "tTargetable", Add<Targetable>(go),
             "tTracker", Tracker(go, range, enemy != heals ? Ally : Enemy), "pgb_HP", Add<tk2dUIProgressBar>("HP", go.transform));
         if (enemy) go.AddComponent<CapsuleCollider>();
         if (heals)
         {
             GameObject heal = Obj("Heal", go.transform);
-            Build.Add<HealEffectController>(heal, "isEnemy", enemy, "go_Heal",
+            Add<HealEffectController>(heal, "isEnemy", enemy, "go_Heal",
                 new[] { Obj("Heal0", heal.transform, 0, 2), Obj("Heal1", heal.transform, 0, 4), Obj("Heal2", heal.transform, 0, 6) });
             foreach (Transform t in heal.transform) t.gameObject.AddComponent<tk2dSprite>();
             c.go_HealEffect = Off(heal);
@@ -105,39 +105,39 @@ static class BattleScene
         for (int i = 0; i < 5; i++)
         {
             Transform theme = Obj("Background/Theme" + (i + 1), game).transform;
-            ThemeColorChange colors = Build.Add<ThemeColorChange>(theme.gameObject, "SelectType", (ThemeColorChange.ThemeType)i, "MainBG", Sprite("BG", theme, "bg_theme" + (i + 1)));
-            foreach (char k in "ABCDEF") Build.Set(colors, "Object" + k, new[] { Sprite("Object" + k, theme) });
+            ThemeColorChange colors = Add<ThemeColorChange>(theme.gameObject, "SelectType", (ThemeColorChange.ThemeType)i, "MainBG", Sprite("BG", theme, "bg_theme" + (i + 1)));
+            foreach (char k in "ABCDEF") Set(colors, "Object" + k, new[] { Sprite("Object" + k, theme) });
             themes[i] = Off(theme.gameObject);
         }
         BackgroundManager back = Add<BackgroundManager>("Background", game);
 
         Transform top = Obj("Top", ui).transform;
         GameObject castle = Obj("Castle", game, -48, -5);
-        PlayerGateManager gate = Build.Add<PlayerGateManager>(castle, "CastleSprite", Build.Add<UISprite>(castle, "spriteName", "castle"),
+        PlayerGateManager gate = Add<PlayerGateManager>(castle, "CastleSprite", Add<UISprite>(castle, "spriteName", "castle"),
             "ngui_pgb_HP", Add<UIProgressBar>("Castle/HP", top), "ngui_warning_pgb_HP", Add<UIProgressBar>("Castle/Warning", top),
             "Warning", Tween<TweenPosition>(Obj("Castle/Warning", top), 0.5f));
         GameObject castleHp = Obj("HP", castle.transform, 0, 12);
-        gate.pgb_HP = Build.Add<tk2dUIProgressBar>(castleHp);
+        gate.pgb_HP = Add<tk2dUIProgressBar>(castleHp);
         castleHp.AddComponent<HpViewer>();
         Off(castleHp);
-        Build.Add<CastleManager>(castle, "go_Castle", themes);
-        Build.Add<UIBatcher>(castle, "UI_Position", UIBatcher.POSITION.LEFT_CENTER, "isColliderDestroy", true);
+        Add<CastleManager>(castle, "go_Castle", themes);
+        Add<UIBatcher>(castle, "UI_Position", UIBatcher.POSITION.LEFT_CENTER, "isColliderDestroy", true);
 
         // The back gate: its trigger wakes the rock hand, which punches the enemies at the gate back.
-        BackGate backGate = Build.Add<BackGate>(Obj("BackGate", game, 0, Ground), "fOffset", 35f);
+        BackGate backGate = Add<BackGate>(Obj("BackGate", game, 0, Ground), "fOffset", 35f);
         GameObject rock = Obj("Rock", backGate.transform);
         GameObject handObj = Obj("Hand", rock.transform);
-        Cross_BackGateHand hand = Build.Add<Cross_BackGateHand>(handObj, "Head", Add<SkeletonAnimation>("Head", handObj.transform));
-        Build.Add<BoxCollider>(handObj, "size", new Vector3(6, 4, 1));
+        Cross_BackGateHand hand = Add<Cross_BackGateHand>(handObj, "Head", Add<SkeletonAnimation>("Head", handObj.transform));
+        Add<BoxCollider>(handObj, "size", new Vector3(6, 4, 1));
         hand.tw_position = Tween<TweenPosition>(handObj, 0.6f, hand.End);
         hand.tw_position.from = new Vector3(0, -4, 0);
         hand.tw_scale = Tween<TweenScale>(handObj, 0.3f);
         hand.tw_scale.from = new Vector3(0.5f, 0.5f, 1);
         Off(rock);
         GameObject trigger = Obj("Trigger", backGate.transform);
-        Build.Add<BoxCollider>(trigger, "size", new Vector3(6, 4, 1));
+        Add<BoxCollider>(trigger, "size", new Vector3(6, 4, 1));
         trigger.AddComponent<AudioSource>();
-        Build.Add<Cross_BackTriggerIn>(trigger, "go_ROCK", rock);
+        Add<Cross_BackTriggerIn>(trigger, "go_ROCK", rock);
 
         EnemyRespawner enemies = Add<EnemyRespawner>("Enemies", game, "respawnPosition", new Vector3(52, Ground, 0), "tGate", castle.transform);
 
@@ -154,7 +154,7 @@ static class BattleScene
         GameObject wall = Obj("Interrupt", skills);
         wall.layer = Ally;
         wall.AddComponent<Targetable>();
-        Build.Add<Interrupt>(wall, "player", player, "pgb_Gauge", Add<tk2dUIProgressBar>("Gauge", wall.transform), "_damage", "300".Encryption());
+        Add<Interrupt>(wall, "player", player, "pgb_Gauge", Add<tk2dUIProgressBar>("Gauge", wall.transform), "_damage", "300".Encryption());
         skill[4] = wall.AddComponent<InteruptEffect>();
         skill[5] = Mine(Obj("Claymore", skills), player).GetComponent<SkillData>();
         skill[6] = Add<Skill_Immotal>("Immortal", skills, "player", player);
@@ -167,8 +167,8 @@ static class BattleScene
         }
         // An item fires a new claymore from this template; the other skills fire their own object again.
         SkillData[] copies = new SkillData[9];
-        copies[5] = Build.Add<SkillData>(Off(Mine(Obj("ClaymoreCopy", skills), player)), "type", skill[5].type, "clip_Effect", skill[5].clip_Effect);
-        Build.Add<SkillManager>(skills.gameObject, "skills", skill, "skills_copy", copies);
+        copies[5] = Add<SkillData>(Off(Mine(Obj("ClaymoreCopy", skills), player)), "type", skill[5].type, "clip_Effect", skill[5].clip_Effect);
+        Add<SkillManager>(skills.gameObject, "skills", skill, "skills_copy", copies);
 
         // ---- the hero ----
         playerObj.transform.parent = hero;
@@ -182,22 +182,22 @@ static class BattleScene
             dust[i].gameObject.AddComponent<AudioSource>().clip = new AudioClip { name = "dust" };
         }
         GameObject shotEffect = Obj("ShotEffect", p, 8, 10);
-        ShotEffect shot = Build.Add<ShotEffect>(shotEffect, "tShot", Obj("Flash", shotEffect.transform).transform, "tParent", p,
+        ShotEffect shot = Add<ShotEffect>(shotEffect, "tShot", Obj("Flash", shotEffect.transform).transform, "tParent", p,
             "type_2", new Vector3(8, 10, 0), "type_3", new Vector3(9, 10, 0), "type_4", new Vector3(9, 10, 0), "type_5", new Vector3(10, 10, 0));
         shot.go_Smoke = Obj("Smoke", shotEffect.transform);
         shot.spr_Smoke = new[] { shot.go_Smoke.AddComponent<tk2dSprite>() };
         GameObject blast = Obj("ShotgunBlast", p, 10, 0);
-        Build.Add<HitEffect>(blast, "_type", HitEffect.type.player, "fStart", -30f, "fEnd", 30f, "anim_Effect",
+        Add<HitEffect>(blast, "_type", HitEffect.type.player, "fStart", -30f, "fEnd", 30f, "anim_Effect",
             new[] { Spark("Spark0", blast.transform), Spark("Spark1", blast.transform) });
         GameObject immortalTimer = Obj("ImmortalTimer", p, 0, 8);
         GameObject heart = Obj("Heart", immortalTimer.transform);
         heart.AddComponent<tk2dSprite>();
-        Build.Add<HeartEffect>(heart, "TargetPosition", new Vector3(0, 3, 0));
+        Add<HeartEffect>(heart, "TargetPosition", new Vector3(0, 3, 0));
         Add<SkeletonAnimation>("Shotgun", p).gameObject.AddComponent<SpineCompleteHide>();
         GameObject tutoMove = Obj("Tutorial/Move", ui), tutoSummon = Obj("Tutorial/Summon", ui);
         Transform bottom = Obj("Bottom", ui).transform;
         GameObject blood = Obj("Blood", ui), revive = Obj("Revive", ui);
-        Build.Add<Player>(playerObj, "sCharID", Ids(typeof(CharacterStats), "playerID")[0], "fMoveSpeed", 0.3f,
+        Add<Player>(playerObj, "sCharID", Ids(typeof(CharacterStats), "playerID")[0], "fMoveSpeed", 0.3f,
             "SpineBoneAnim", Add<SkeletonAnimation>("Body", p), "SpineBoneGun", Add<SkeletonAnimation>("Gun", p), "SpineBoneSword", Add<SkeletonAnimation>("Sword", p),
             "boneAnim", playerObj.AddComponent<BoneAnimation>(), "pf_Dust", dust, "tTargetable", playerObj.AddComponent<Targetable>(),
             "tTracker", Tracker(playerObj, 30, Enemy), "tSkillTracker", Tracker(Obj("SkillTracker", p), 30, Enemy),
@@ -207,7 +207,7 @@ static class BattleScene
             "MoveLeft", Add<BoxCollider>("Left", bottom).gameObject.AddComponent<UIEventListener>(),
             "MoveRight", Add<BoxCollider>("Right", bottom).gameObject.AddComponent<UIEventListener>(),
             "UICamera", uiCam, "go_ShotEffect", Off(shotEffect), "go_SkillShotGunEffect", Off(blast), "go_ShotGun", Off(p.Find("Shotgun").gameObject),
-            "weapawn_Arrow", Build.Add<PlayerShot>(Off(Obj("Bullet", p, 8, 10))), "eff_Blood", Build.Add<BloodEffect>(blood), "go_bloodPopup", revive,
+            "weapawn_Arrow", Add<PlayerShot>(Off(Obj("Bullet", p, 8, 10))), "eff_Blood", Add<BloodEffect>(blood), "go_bloodPopup", revive,
             "go_ImmortalTimer", Off(immortalTimer).transform, "Tutorial_Move", tutoMove, "Tutorial_Summon", tutoSummon,
             "Shot_Attack", Off(Obj("ShotAttack", ui)), "tf_EnemyMain", enemies.transform);
 
@@ -219,12 +219,12 @@ static class BattleScene
 
         // ---- the battle UI ----
         GameObject pause = Obj("Pause", ui);
-        Build.Add<OptionManager>(pause, "btn_Quit", Button("Quit", pause.transform), "btn_ReGame", Button("ReGame", pause.transform),
+        Add<OptionManager>(pause, "btn_Quit", Button("Quit", pause.transform), "btn_ReGame", Button("ReGame", pause.transform),
             "btn_UnPause", Button("UnPause", pause.transform), "Black", Obj("Black", pause.transform));
-        Build.Add<_GameUIManager>(ui.gameObject, "btn_Pause", Button("Pause", top), "go_Pause", Off(pause),
+        Add<_GameUIManager>(ui.gameObject, "btn_Pause", Button("Pause", top), "go_Pause", Off(pause),
             "btn_Speed", Button("Speed", top), "text_Speed", Label("Speed/Label", top), "Label_Player", Label("Player/Level", top),
             "SpeedInfoPopup", Off(Sprite("SpeedInfo", ui).gameObject), "Label_SpeedInfo", Label("SpeedInfo/Label", ui),
-            "Btn_Auto", Build.Add<UIEventListener>(Sprite("Auto", top).gameObject), "AutoInfoPopup", Off(Sprite("AutoInfo", ui).gameObject));
+            "Btn_Auto", Add<UIEventListener>(Sprite("Auto", top).gameObject), "AutoInfoPopup", Off(Sprite("AutoInfo", ui).gameObject));
         Off(top.Find("Auto").gameObject);
         RespawnPointManager points = Add<RespawnPointManager>("Point", top, "txt_Point", Label("Point", top, "0"));
         points.enabled = false;
@@ -236,12 +236,12 @@ static class BattleScene
         run.gameObject.AddComponent<Cross_AngrySkill>();
         GameObject birds = Obj("Birds", p);
         birds.AddComponent<ParticleSystem>();
-        Build.Add<Cross_AngrySkillBtn>(angry, "Btn_AngrySkill", Build.Add<UIEventListener>(angry), "AngryGauge", Add<UIProgressBar>("Gauge", angry.transform),
+        Add<Cross_AngrySkillBtn>(angry, "Btn_AngrySkill", Add<UIEventListener>(angry), "AngryGauge", Add<UIProgressBar>("Gauge", angry.transform),
             "SkillOn", Off(Obj("SkillOn", angry.transform)), "Label_DieCount", Label("DieCount", angry.transform, "0/3"),
             "SkelSprite", new[] { Sprite("Skull0", angry.transform), Sprite("Skull1", angry.transform), Sprite("Skull2", angry.transform) },
             "tParent", p, "Spine_Angry", run, "tweenAngry", Tween<TweenPosition>(run.gameObject, 1.5f),
             "go_AngrySprite", Off(Obj("AngrySprite", ui)), "NGUICamera", uiCam,
-            "BirdEvent", Build.Add<Cross_BirdEvent>(birds, "tTracker", Tracker(birds, 25, Enemy)));
+            "BirdEvent", Add<Cross_BirdEvent>(birds, "tTracker", Tracker(birds, 25, Enemy)));
         angry.GetComponent<Cross_AngrySkillBtn>().AngrySprite = Tween<TweenColor>(ui.Find("AngrySprite").gameObject, 0.5f);
         Tween<TweenScale>(angry, 0.5f).to = new Vector3(1.1f, 1.1f, 1);
         Off(run.gameObject);
@@ -257,7 +257,7 @@ static class BattleScene
             GameObject message = Off(Obj("Message", b));
             Label("Label", message.transform);
             Obj("spawn", b).AddComponent<ParticleSystem>();
-            Build.Add<RespawnButton>(b.gameObject, "pgb_Gauge", unitBars[i] = b.gameObject.AddComponent<UIProgressBar>(), "btn_Gauge", b.gameObject.AddComponent<UIEventListener>(),
+            Add<RespawnButton>(b.gameObject, "pgb_Gauge", unitBars[i] = b.gameObject.AddComponent<UIProgressBar>(), "btn_Gauge", b.gameObject.AddComponent<UIEventListener>(),
                 "iPoint", price[i], "fDelay", delay[i], "type", (RespawnButton.TYPE)i, "iLockLevel", lockLevel[i],
                 "txt_Point", Label("Point", b), "txt_Level", Label("Level", b), "txt_LOCK", Label("Lock", b), "clip_Respawn", Clips("summon"),
                 "Black", Obj("Black", b), "Full", Obj("Full", b), "twScale", Tween<TweenScale>(Obj("Icon", b), 0.2f),
@@ -273,17 +273,17 @@ static class BattleScene
             Off(Obj("Hand", b));
             Obj("spawn", b).AddComponent<ParticleSystem>();
             SkillManager manager = skills.GetComponent<SkillManager>();
-            Build.Add<UIEventListener>(b.gameObject, "onClick", i == 0 ? (UIEventListener.VoidDelegate)manager.Skill_0 : manager.Skill_1);
+            Add<UIEventListener>(b.gameObject, "onClick", i == 0 ? (UIEventListener.VoidDelegate)manager.Skill_0 : manager.Skill_1);
             GameObject[] icons = new GameObject[9];
             for (int k = 0; k < 9; k++) icons[k] = Prefab("Prefabs/UI/SkillIcon" + k);
-            Build.Add<SkillButton>(b.gameObject, "ButtonNumber", i, "skills", icons, "pgb_Skill", skillBars[i] = b.gameObject.AddComponent<UIProgressBar>(),
+            Add<SkillButton>(b.gameObject, "ButtonNumber", i, "skills", icons, "pgb_Skill", skillBars[i] = b.gameObject.AddComponent<UIProgressBar>(),
                 "skill_level", Label("Level", b), "Empty", Prefab("Prefabs/UI/SkillEmpty"));
         }
         Off(bottom.gameObject);
 
         // ---- intro, results and popups ----
         GameObject story = Obj("Story", ui);
-        Build.Add<UIEventListener>(story, "onClick", (UIEventListener.VoidDelegate)(go => go.SetActive(false)));
+        Add<UIEventListener>(story, "onClick", (UIEventListener.VoidDelegate)(go => go.SetActive(false)));
         Label("Label", story.transform, "TAP TO FIGHT");
         Off(story);
         SkeletonAnimation countDown = Add<SkeletonAnimation>("CountDown", ui);
@@ -291,7 +291,7 @@ static class BattleScene
 
         GameObject lose = Obj("Lose", ui);
         Obj("Black", lose.transform);
-        Build.Add<BloodEffect>(blood, "SideSprite", new[] { Sprite("Left", blood.transform, "r01"), Sprite("Right", blood.transform, "r01") },
+        Add<BloodEffect>(blood, "SideSprite", new[] { Sprite("Left", blood.transform, "r01"), Sprite("Right", blood.transform, "r01") },
             "go_Lose", Off(lose), "txt_Point", Label("Point", lose.transform), "txt_Score", Label("Score", lose.transform),
             "btn_Regame", Button("Regame", lose.transform), "btn_Quit", Button("Quit", lose.transform), "btn_SHOP", Button("Shop", lose.transform),
             "btn_ADVIEW", Button("ADView", lose.transform), "clip_BGM", Clips("lose"),
@@ -302,7 +302,7 @@ static class BattleScene
         WinEffect win = Win(Obj("Win", ui).transform);
 
         GameObject package = Obj("Package", revive.transform);
-        Build.Add<RevivePopup>(revive, "txt_Count", Label("Count", revive.transform), "btn_HP", Button("HP", revive.transform),
+        Add<RevivePopup>(revive, "txt_Count", Label("Count", revive.transform), "btn_HP", Button("HP", revive.transform),
             "btn_OK", Button("OK", revive.transform), "btn_NO", Button("NO", revive.transform), "go_BuyBlood", Obj("BuyBlood", revive.transform),
             "eff_Blood", blood.GetComponent<BloodEffect>(), "player", player, "skill", skill[6], "go_Win", win.gameObject,
             "pgb_Skill", skillBars, "pgb_Unit", unitBars, "PackagePopup", Off(package),
@@ -312,9 +312,9 @@ static class BattleScene
         Tutorial<Tutorial_Move>(tutoMove);
         Tutorial<Tutorial_Summon>(tutoSummon);
         Obj("Sprite", tutoMove.transform);
-        Build.Add<TutorialManager>(ui.Find("Tutorial").gameObject, "go_Tuto", new[] { tutoMove, tutoSummon });
+        Add<TutorialManager>(ui.Find("Tutorial").gameObject, "go_Tuto", new[] { tutoMove, tutoSummon });
 
-        Build.Add<GameInterface>(game.gameObject, "managerEnemyRespawner", enemies, "managerPlayerRespawner", respawner, "managerPlayer", player,
+        Add<GameInterface>(game.gameObject, "managerEnemyRespawner", enemies, "managerPlayerRespawner", respawner, "managerPlayer", player,
             "managerBack", back, "managerUI", bottom.gameObject, "go_RevivePop", revive, "managerTuto", ui.Find("Tutorial").GetComponent<TutorialManager>(),
             "managerPoint", points, "clip_Start", Clips("start"), "gate_Back", backGate, "mainCam", cam, "NGUI_CAMERA", uiCam,
             "managerCastleManager", castle.GetComponent<CastleManager>(), "go_CountDown", countDown.gameObject, "sa_CountDown", countDown,
@@ -337,7 +337,7 @@ static class BattleScene
     {
         GameObject go = Obj(path, parent);
         go.AddComponent<ParticleSystem>();
-        return Build.Add<Skill_Bats>(go, "player", player, "tTracker", Tracker(go, range, Enemy));
+        return Add<Skill_Bats>(go, "player", player, "tTracker", Tracker(go, range, Enemy));
     }
 
     /// <summary>
@@ -345,9 +345,9 @@ static class BattleScene
     /// </summary>
     static GameObject Mine(GameObject go, Player player)
     {
-        Build.Add<BoxCollider>(go, "size", new Vector3(2, 2, 1));
+        Add<BoxCollider>(go, "size", new Vector3(2, 2, 1));
         go.AddComponent<Renderer>();
-        Build.Add<Claymore>(go, "player", player, "go_ExplorerEffect", Off(Obj("Explosion", go.transform)),
+        Add<Claymore>(go, "player", player, "go_ExplorerEffect", Off(Obj("Explosion", go.transform)),
             "tTracker", Tracker(go, 10, Enemy), "clip_Explosion", new AudioClip { name = "explosion" }, "_damage", "80".Encryption());
         go.AddComponent<SkillData>();
         return go;
@@ -358,7 +358,7 @@ static class BattleScene
         Transform t = go.transform;
         GameObject hand = Obj("Hand", t);
         Tween<TweenPosition>(hand, 0.5f);
-        Build.Add<T>(go, "Circle1", Obj("Circle1", t), "Circle2", Obj("Circle2", t), "Hand", hand, "Title", Obj("Title", t),
+        Add<T>(go, "Circle1", Obj("Circle1", t), "Circle2", Obj("Circle2", t), "Hand", hand, "Title", Obj("Title", t),
             "black", Obj("Black", t), "Talk", Obj("Talk", t));
         Tween<TweenScale>(t.Find("Circle1").gameObject, 0.5f).to = new Vector3(1.2f, 1.2f, 1);
         Tween<TweenScale>(t.Find("Circle2").gameObject, 0.5f).to = new Vector3(1.2f, 1.2f, 1);
@@ -392,7 +392,7 @@ static class BattleScene
             rewards[i] = Off(Obj("Item" + (i + 1), reward.transform));
             Label("Label", rewards[i].transform);
         }
-        WinEffect win = Build.Add<WinEffect>(w.gameObject, "WinGuard", Obj("Guard", w), "WinChapter", Off(Obj("Chapter", w)),
+        WinEffect win = Add<WinEffect>(w.gameObject, "WinGuard", Obj("Guard", w), "WinChapter", Off(Obj("Chapter", w)),
             "Label_WinChapterTitle", Label("Chapter/Title", w), "Label_WinChapterNum", Label("Chapter/Num", w),
             "txt_Get", Label("Get", result.transform), "ResultPopup", Off(result),
             "btn_Quit", Button("Quit", result.transform), "btn_Play", Button("Play", result.transform), "btn_Shop", Button("Shop", result.transform),
@@ -402,7 +402,7 @@ static class BattleScene
             "WeaponOpenPopup", wp, "Btn_WeaponPopupExit", Button("Exit", wp.transform),
             "RewardOpenPopup", Off(reward), "Reward_Box", Add<SkeletonAnimation>("Box", reward.transform), "go_RewardObject", rewards,
             "Label_Reward", Label("Label", reward.transform), "Btn_GetReward", Button("Get", reward.transform),
-            "SmokeParticle", Build.Add<ParticleSystem>(Off(Obj("Smoke", reward.transform))),
+            "SmokeParticle", Add<ParticleSystem>(Off(Obj("Smoke", reward.transform))),
             "audioBoxShow", new AudioClip { name = "box_show" }, "audioBoxOpen", new AudioClip { name = "box_open" });
         Off(w.gameObject);
         return win;

@@ -137,8 +137,8 @@ static class MenuScenes
     static void Splash()
     {
         Persistent();
-        SplashManager s = Build.Add<SplashManager>(Obj("Splash", null));
-        s.splash_camera = Build.Add<Camera>(Obj("Main Camera", null));
+        SplashManager s = Add<SplashManager>(Obj("Splash", null));
+        s.splash_camera = Add<Camera>(Obj("Main Camera", null));
         s.google_splash = Sprite("GoogleSplash", null, "splash_google").gameObject;
         s.zenlalix_splash = Sprite("StudioSplash", null, "splash_studio").gameObject;
         // The first fade-in plays at once; its end starts the second, whose end goes to the title.
@@ -151,7 +151,7 @@ static class MenuScenes
     static void Title()
     {
         Persistent();
-        Cross_TitleManager title = Build.Add<Cross_TitleManager>(Obj("Title", null));
+        Cross_TitleManager title = Add<Cross_TitleManager>(Obj("Title", null));
         title.pb_Loading = Add<UIProgressBar>("LoadingBar", title.transform);
     }
 
