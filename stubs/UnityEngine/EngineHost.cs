@@ -312,9 +312,9 @@ namespace UnityEngine
         /// <summary>Calls the message on b if b has it; an exception is logged, as Unity does.</summary>
         internal static bool Send(MonoBehaviour b, string name, object arg = null, bool hasArg = false)
         {
-            var m = Lookup(b.GetType(), name, hasArg);
-            if (m.m == null) return false;
-            try { m.m.Invoke(b, m.arg ? new[] { arg } : noArgs); }
+            var found = Lookup(b.GetType(), name, hasArg);
+            if (found.m == null) return false;
+            try { found.m.Invoke(b, found.arg ? new[] { arg } : noArgs); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             catch (ArgumentException e) { Debug.LogException(e); }
             return true;
