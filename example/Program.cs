@@ -57,7 +57,7 @@ public static class Program
                 else Console.WriteLine("no key " + path);
                 break;
             case "wait":
-                // As EngineHost.Run, telling each scene as it comes.
+                // Frame by frame, telling each scene as it comes.
                 float seconds;
                 if (!float.TryParse(path, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) { Console.WriteLine("wait SECONDS"); return true; }
                 for (float t = 0; t < seconds - 1e-4f; t += EngineHost.FrameTime) Frame();

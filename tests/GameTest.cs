@@ -57,7 +57,7 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Starts the game at the splash; with settled, waits until the world map is up.
+    /// Starts the game at the splash; with toWorld, waits until the world map is up.
     /// </summary>
     protected string Start(bool toWorld = true)
     {
