@@ -50,7 +50,7 @@ public class AdManager : MonoBehaviour {
         }
 
         // Counter advances on every enable, even when no popup was shown.
-        int nn = PlayerPrefs.GetInt("ADCOUNT", 0) + 1;
-        PlayerPrefs.SetInt("ADCOUNT", nn);
+        int nAdCount = PlayerPrefs.GetInt("ADCOUNT", 0) + 1;
+        PlayerPrefs.SetInt("ADCOUNT", nAdCount);
 	}
 }
